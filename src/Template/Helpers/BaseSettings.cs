@@ -1,0 +1,10 @@
+namespace Template.Helpers
+{
+    /// <summary>
+    ///     Every settings should/could have a DebugMode
+    /// </summary>
+    public class BaseSettings
+    {
+        public bool debugOn;
+    }
+}

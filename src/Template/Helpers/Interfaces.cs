@@ -1,0 +1,35 @@
+using System;
+
+namespace Template.Helpers {
+    public interface IAction {
+        void Report();
+    }
+
+    public interface IItem {
+        string ReturnDescription();
+    }
+
+    /// <summary>
+    /// The type parameter named IAction hides the IAction interface inside this declaration, so it
+    /// can be any type and is not constrained to IAction.
+    /// </summary>
+    public interface IModular<IAction> {
+        void TakeAction(Action<IAction> action);
+    }
+
+    public interface IReturnCommunication {
+        void StringJsonResult(string stringJson);
+        void WebCallResult(WebCallResult webCallResult);
+        void PingResult(PingResult pingResult);
+    }
+
+    public interface ISceneManager {
+        /// <summary>
+        /// Values are passed as loose objects, so each handler must know the count and types
+        /// expected for a given description.
+        /// </summary>
+        void GenericEvent(string eventDescription, params object[] values);
+        void PlayerEvent(string eventDescription, params object[] values);
+    }
+
+}
