@@ -1,3 +1,4 @@
+using Template.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;

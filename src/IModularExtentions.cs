@@ -10,8 +10,9 @@ public static class IModularExtentions {
             Debug.LogWarning("ModularCLass.TakeAction null parameter");
             return;
         }
-        // This calls itself with the same arguments, so it never ends once the null checks pass.
-        TakeAction(modularClass, action);
+        // The action runs on the modular class when it is of the action's type.
+        if (modularClass is IAction actionTarget)
+            action(actionTarget);
     }
 
     public static void Iterate<IModular, TAction>(this IList<IModular> list, Func<bool> condition, Action<TAction> taction) {

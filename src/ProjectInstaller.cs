@@ -1,3 +1,4 @@
+using Template.Helpers;
 using Zenject;
 
 public class ProjectInstaller : MonoInstaller<ProjectInstaller> {

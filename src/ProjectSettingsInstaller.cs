@@ -1,3 +1,4 @@
+using Template.Helpers;
 using UnityEngine;
 using Zenject;
 

@@ -525,7 +525,7 @@ namespace Template.Helpers
                 yield break;
             }
 
-            if (audioControl == AudioControl.Start)
+            if (audioControl == AudioControl.Play)
             {
                 source.Play();
             }

@@ -177,9 +177,9 @@ namespace Template.Helpers
                 rootTransform = this.transform;
 
             if (!sourceZones.Any())
-                sourceZones = Tools.ChildListMonoBehaviour<DropZone>(sourceParent);
+                sourceZones = Tools.ReturnChildListMonoBehaviour<DropZone>(sourceParent);
             if (!targetZones.Any())
-                targetZones = Tools.ChildListMonoBehaviour<DropZone>(targetParent);
+                targetZones = Tools.ReturnChildListMonoBehaviour<DropZone>(targetParent);
         }
     }
 

@@ -152,7 +152,8 @@ namespace Template.Helpers {
         gems,
         life,
         misc,
-        time
+        time,
+        tickets
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ namespace Template.Helpers
         {
             // Fill is the remaining share: with 30000 total and 12000 passed it is 0.6. TimePassed
             // must be in milliseconds, and Init must run first so the total is not zero.
-            timerBarValue = ((float)totalMiliSecs - (float)timer.TimePassed()) / (float)totalMiliSecs;
+            timerBarValue = ((float)totalMiliSecs - (float)timer.TimePassed(false)) / (float)totalMiliSecs;
             timerBar.fillAmount = timerBarValue;
         }
 

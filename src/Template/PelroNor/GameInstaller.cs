@@ -37,8 +37,8 @@ namespace Template.PelroNor
             Container.BindInterfacesAndSelfTo<StateManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DataManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SaveUtility>().AsSingle();
-            Container.BindInterfacesAndSelfTo<GameSavedSettings>().AsSingle();
-            Container.BindInterfacesAndSelfTo<Localization>().AsSingle(); // languageManager
+            Container.BindInterfacesAndSelfTo<GameSavedSettings>().FromNewComponentOnNewGameObject().AsSingle();
+            Container.BindInterfacesAndSelfTo<Localization>().FromNewComponentOnNewGameObject().AsSingle(); // languageManager
             Container.BindInterfacesAndSelfTo<GameInfo>().AsSingle();
             Container.BindInterfacesAndSelfTo<PopUpManager>().AsSingle();
 

@@ -269,7 +269,7 @@ namespace Template.PelroNor
                 loginManager.activeUserData.userCustomData = rootUserCustomData.userCustomData;
 
                 //Hide connecting panel
-                ShowConnectingPanel();
+                ShowConnectingPanel(false);
 
                 //Show next action
                 if (settings.debugOn)
@@ -446,7 +446,7 @@ namespace Template.PelroNor
                 {
                     // After saving dialogue progress, only the connecting panel is hidden, because
                     // the task panel is already open.
-                    ShowConnectingPanel();
+                    ShowConnectingPanel(false);
                 }
 
                 //Reset UserData
@@ -502,7 +502,7 @@ namespace Template.PelroNor
         private void ReadyToShowHome()
         {
             //Hide connecting panel
-            ShowConnectingPanel();
+            ShowConnectingPanel(false);
 
             //Show intro dialogue
             if (gameManager.settings.showIntro && loginManager.activeUserData.userCustomData.showIntro)
@@ -604,7 +604,7 @@ namespace Template.PelroNor
         private void ReadyToSelectLevel(bool selectedMentor)
         {
             //Hide connecting panel
-            ShowConnectingPanel();
+            ShowConnectingPanel(false);
 
             //Load task sets        
             contentManager.LoadTaskSets();
@@ -918,9 +918,9 @@ namespace Template.PelroNor
         {
             //Prepare confirm panel
             confirmPanel.Init(
-                title: localization.Txt(settings.titleLocaleKey),
-                confirmTxt: localization.Txt(settings.confirmLocaleKey),
-                abortTxt: localization.Txt(settings.cancelLocaleKey),
+                messageTxt: localization.Txt(settings.titleLocaleKey),
+                confirmButtonTxt: localization.Txt(settings.confirmLocaleKey),
+                cancelButtonTxt: localization.Txt(settings.cancelLocaleKey),
                 new Action(ConfirmReset)
             );
 

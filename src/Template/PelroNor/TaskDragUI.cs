@@ -116,7 +116,7 @@ namespace Template.PelroNor
 
             if (settings.shuffleItems)
             {
-                dragItems.Select(item => item.transform).ToList().ShuffleSiblings();
+                dragItems.Select(item => item.transform).ToList().ShuffleSiblingIndexOrder();
             }
         }
 
@@ -133,7 +133,7 @@ namespace Template.PelroNor
 
             if (settings.shuffleItems)
             {
-                dropZoneItems.Select(item => item.transform).ToList().ShuffleSiblings();
+                dropZoneItems.Select(item => item.transform).ToList().ShuffleSiblingIndexOrder();
             }
         }
 

@@ -156,7 +156,7 @@ namespace Template.PelroNor {
 
             //shuffle the buttons in the hierarchy
             if (settings.shuffleItems)
-                Tools.ShuffleSiblings(memoryButtons.Select(item => item.transform).ToList());
+                ListExtensions.ShuffleSiblingIndexOrder(memoryButtons.Select(item => item.transform).ToList());
         }
         //--------------------------------------//
         //                  FLOW                //
