@@ -27,8 +27,21 @@ namespace UnityEngine.Events
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (var d in listeners)
-                copy.listeners.Add(d.Target is Object o && map.TryGetValue(o, out var target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d);
+                copy.listeners.Add(d.Target == null ? d : Delegate.CreateDelegate(d.GetType(), Remap(d.Target, map), d.Method));
             return copy;
+        }
+
+        // A listener on an object inside the copied hierarchy, directly or through a closure's
+        // captured variables, is pointed at the object's copy.
+        static object Remap(object target, Dictionary<Object, Object> map)
+        {
+            if (target is Object o) return map.TryGetValue(o, out var mapped) ? mapped : o;
+            if (!target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) return target;
+            var fields = target.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (!fields.Any(f => f.GetValue(target) is Object captured && map.ContainsKey(captured))) return target;
+            var closure = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(target.GetType());
+            foreach (var f in fields) f.SetValue(closure, f.GetValue(target) is Object captured && map.TryGetValue(captured, out var copyOf) ? copyOf : f.GetValue(target));
+            return closure;
         }
     }
 
@@ -77,6 +90,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public bool isLoaded { get; internal set; }
+        public GameObject[] GetRootGameObjects() => Engine.roots.Where(r => !r.destroyed).ToArray();
     }
 
     /// <summary>One scene, built in code: loading another scene is not possible here and only logged.</summary>
