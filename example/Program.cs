@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The start: builds the scene, plays it, and reads commands from standard input.
+if (args.Length > 0) Application.persistentDataPath = args[0];
 var scene = GameScene.Build().Start();
 Engine.Run(0.1f);
 Console.WriteLine("Ready. Commands: call <Component> <Method> [args], click <path>, type <path> <text>, wait <seconds>, show, quit");

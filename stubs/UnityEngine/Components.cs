@@ -45,8 +45,10 @@ namespace UnityEngine
         public void Stop() { playing = false; paused = false; }
         public void Pause() { if (playing && !paused) { paused = true; pausedAt = Time.unscaledTime; } }
         public void UnPause() { if (paused) { paused = false; startedAt += Time.unscaledTime - pausedAt; } }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        /// <summary>The last clip played as a one-shot: what a listener would have heard last.</summary>
+        public AudioClip lastOneShot { get; private set; }
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShot = clip;
     }
 
     public class Camera : Behaviour

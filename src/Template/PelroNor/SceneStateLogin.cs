@@ -85,6 +85,9 @@ namespace Template.PelroNor
             // Language list is re-initialised on every entry, not only the first one.
             languagePanel.Init(localization.languages);
 
+            if (loginManager.settings.useUserList)
+                InitUserList();
+
             // On the first entry the logo event has not arrived yet, so the check runs from
             // GenericEvent instead; later entries check at once.
             if (logoCompleted) 
@@ -236,6 +239,8 @@ namespace Template.PelroNor
                 if (!loginManager.ReturnActiveUserName().IsNullOrEmpty())
                 {
                     loginManager.SaveActiveUserSelection();
+                    // The selected user's own save file is the one loaded.
+                    loginManager.SetActiveUser(loginManager.ReturnActiveUserName());
                     loginManager.LoadActiveUserData();
                     ChangeSceneState(SceneStateType.menu);
                 }
@@ -384,11 +389,12 @@ namespace Template.PelroNor
             // In offline mode the user is registered with -1 as the second argument.
             loginManager.SetActiveUser(identification.username, -1);
 
-            // Dummy user details are requested, but the menu is entered right away without waiting
-            // for them.
-            userDataManager.GetDummyJsonCall("userDetails", this);
+            // The identification is kept, as an online login does, so a later entry logs in again.
+            userDataManager.playerData.SetIdentification(identification);
 
-            ChangeSceneState(SceneStateType.menu);
+            // The dummy user details are handled as the server's reply is, which enters the menu.
+            currentCallDescription = "GET_UserDetails";
+            userDataManager.GetDummyJsonCall("userDetails", this);
         }
         #endregion
         

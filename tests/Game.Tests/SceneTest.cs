@@ -1,0 +1,74 @@
+using Example;
+using Template.PelroNor;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Plays the scene the start builds, through the same code, in its own save folder; a test
+    /// drives it as a player would and fails on any error the game logged.
+    /// </summary>
+    public abstract class SceneTest : System.IDisposable
+    {
+        protected readonly string saveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        protected GameScene scene;
+        protected readonly List<string> log = new List<string>();
+
+        protected SceneTest()
+        {
+            Application.persistentDataPath = saveFolder;
+            Debug.printToConsole = false;
+            Application.logMessageReceived += Record;
+        }
+
+        void Record(string text, string stack, LogType type) => log.Add(type + ": " + text);
+
+        protected GameScene Start(System.Action<GameScene> configure = null)
+        {
+            scene = GameScene.Build();
+            configure?.Invoke(scene);
+            scene.Start();
+            Wait(2f);
+            return scene;
+        }
+
+        protected static void Wait(float seconds) => Engine.Run(seconds);
+        protected static void Click(string path) { Commands.Click(path); Engine.Step(); }
+        protected static void Type(string path, string text) { Commands.Type(path, text); Engine.Step(); }
+        protected static bool Shown(string path) => Commands.Find(path).activeInHierarchy;
+        protected static string Text(string path) => Commands.Find(path).GetComponent<TMP_Text>().text;
+        protected SceneStateType State => scene.Resolve<SceneStateManager>().CurrentState;
+        protected string SaveFile(string name) => System.IO.File.ReadAllText(System.IO.Path.Combine(saveFolder, name));
+
+        protected void Login(string user = "demo", string password = "demo123")
+        {
+            Type("LoginOnlinePanel/playerNameInputField", user);
+            Type("LoginOnlinePanel/playerPasswordInputField", password);
+            Click("LoginOnlinePanel/loginButton");
+        }
+
+        /// <summary>A new player's way from the menu to the map: avatar, intro dialogue, mentor.</summary>
+        protected void EnterMap(int avatar = 1, int mentor = 1)
+        {
+            Click("MainMenuPanel/playButton");
+            if (Shown("AvatarPanel"))
+            {
+                Click("AvatarPanel/itemParent/AvatarItem(Clone)#" + avatar);
+                Click("AvatarPanel/OKButton");
+            }
+            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+            if (Shown("MentorSelectUI")) Click("MentorSelectUI/itemParent/MentorSelectItem(Clone)#" + mentor);
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Record;
+            if (System.IO.Directory.Exists(saveFolder)) System.IO.Directory.Delete(saveFolder, true);
+            var errors = Engine.errors.Select(e => e.ToString()).Concat(log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception"))).ToList();
+            Engine.Reset();
+            Assert.Empty(errors);
+        }
+    }
+}

@@ -1,0 +1,187 @@
+using Example;
+using Template.Helpers;
+using LoginManager = Template.PelroNor.LoginManager;
+using Template.PelroNor;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The offline jobs of the start: login, menu, options, help, logout, exit, language, content, sound.</summary>
+    public class StartTests : SceneTest
+    {
+        [Fact]
+        public void StartShowsTheLogoThenLoginAndRestoresSavedSoundSettings()
+        {
+            System.IO.Directory.CreateDirectory(saveFolder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(saveFolder, "settings"),
+                "{\"settingsFloat\":{\"music-volume\":0.3,\"sfx-volume\":0.6},\"settingsBool\":{\"music-on\":true,\"sfx-on\":false}}");
+            scene = GameScene.Build().Start();
+            Assert.True(Shown("LogoScene"));
+            Assert.False(Shown("LoginOnlinePanel"));
+            Wait(2f);
+            Assert.False(Shown("LogoScene"));
+            Assert.True(Shown("LoginOnlinePanel"));
+            Assert.Equal(0.3f, scene.Get<AudioManager>().musicSource.volume, 3);
+            Assert.False(scene.helpersSettings.soundSettings.effectsOn);
+            Assert.Contains("\"music-volume\": 0.3", SaveFile("settings"));
+        }
+
+        [Fact]
+        public void OfflineLoginGoesToTheMenuWithThePlayersName()
+        {
+            Start();
+            Login();
+            Assert.Equal(SceneStateType.menu, State);
+            Assert.Equal("Demo", Text("MainMenuPanel/userName"));
+        }
+
+        [Fact]
+        public void WrongPasswordIsShownAndTheLoginPanelStays()
+        {
+            Start();
+            Login(password: "wrong");
+            Assert.Equal(SceneStateType.login, State);
+            Assert.Equal("Wrong username or password", Text("LoginOnlinePanel/infoTxt"));
+            Assert.True(Shown("LoginOnlinePanel/loginProgressGO"));
+        }
+
+        [Fact]
+        public void AStoredLoginSkipsTheLoginPanel()
+        {
+            Start();
+            Login();
+            scene.Get<PlayManager>().ReturnToMenu();
+            Engine.Step();
+            Assert.Equal(SceneStateType.menu, State);
+            Assert.False(Shown("LoginOnlinePanel"));
+        }
+
+        [Fact]
+        public void UserListLoginLogsInTheListedUser()
+        {
+            System.IO.Directory.CreateDirectory(saveFolder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(saveFolder, "Default"), "{\"userCustomData\":{\"avatarId\":2,\"gameStatus\":\"incomplete\"},\"progressData\":{\"nodes\":[]}}");
+            Start(s => s.gameSettings.loginManagerSettings.useUserList = true);
+            Login();
+            Assert.Equal(SceneStateType.menu, State);
+            Assert.Equal("Default", Text("MainMenuPanel/userName"));
+            Assert.Contains("\"Default\"", SaveFile("userList"));
+            Assert.Equal(2, scene.Resolve<LoginManager>().activeUserData.userCustomData.avatarId);
+        }
+
+        [Fact]
+        public void ChosenLanguageChangesTheTextsAndTheContent()
+        {
+            Start();
+            Click("LoginOnlinePanel/languageButton");
+            Assert.True(Shown("LanguagePanel"));
+            Click("LanguagePanel/itemParent/Deutsch");
+            Assert.True(Shown("LoginOnlinePanel"));
+            Login();
+            EnterMap();
+            Assert.Equal("Punkte: 0", Text("LevelSelectionPanel/PlayerGUI/scoreTxt"));
+            Assert.Equal("de", scene.helpersSettings.dataSettings.language);
+            Assert.Contains(scene.Resolve<ContentManager>().allTasks, task => task is MultipleChoiceSet mc && mc.introText.StartsWith("Lies"));
+        }
+
+        [Fact]
+        public void ContentLoadsEveryTaskTypeForTheMap()
+        {
+            Start();
+            Login();
+            EnterMap();
+            var content = scene.Resolve<ContentManager>();
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, content.allTasks.Select(t => t.taskId).OrderBy(id => id));
+            Assert.IsType<DragSet>(content.ReturnTaskByTaskId(5));
+            Assert.Equal(2, content.GetTasks(2, 1).Count);
+        }
+
+        [Fact]
+        public void OptionsSaveTheSoundSettingsAndResumeToTheMenu()
+        {
+            Start();
+            Login();
+            Click("MainMenuPanel/optionsButton");
+            Assert.Equal(SceneStateType.options, State);
+            Assert.Equal(0f, Time.timeScale);
+            Click("OptionsPanel/musicToggle");
+            Type("OptionsPanel/sfxSlider", "0.25");
+            Click("OptionsPanel/resumeButton");
+            Assert.Equal(SceneStateType.menu, State);
+            var saved = SaveFile("settings");
+            Assert.Contains("\"music-on\": false", saved);
+            Assert.Contains("\"sfx-volume\": 0.25", saved);
+        }
+
+        [Fact]
+        public void LeavingARunningTaskFromOptionsReturnsToTheMapWithoutRecordingIt()
+        {
+            Start();
+            Login();
+            EnterMap();
+            Click("LevelSelectionPanel/LevelManager/Unit101/button");
+            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+            Click("TaskSelectionUI/taskButton0");
+            Click("PlayManager/playPanel/optionsButton");
+            Click("OptionsPanel/exitButton");
+            Click("ConfirmPanel/confirmButton");
+            Assert.Equal(SceneStateType.levelSelection, State);
+            Assert.False(Shown("PlayManager/playPanel"));
+            Assert.Equal("unlock", scene.Resolve<LoginManager>().activeUserData.progressData.ReturnNodeById(101).lessons[0].gameState);
+        }
+
+        [Fact]
+        public void HelpOpensAndCloses()
+        {
+            Start();
+            Login();
+            Click("MainMenuPanel/helpButton");
+            Assert.True(Shown("HelpPanel"));
+            Click("HelpPanel/closeButton");
+            Assert.False(Shown("HelpPanel"));
+        }
+
+        [Fact]
+        public void LogoutAfterConfirmShowsTheLoginPanel()
+        {
+            Start();
+            Login();
+            Click("MainMenuPanel/logoutButton");
+            Assert.Equal("Log out?", Text("ConfirmPanel/confirmTxt"));
+            Click("ConfirmPanel/confirmButton");
+            Assert.Equal(SceneStateType.login, State);
+            Assert.True(Shown("LoginOnlinePanel"));
+        }
+
+        [Fact]
+        public void ExitAsksFirstThenQuits()
+        {
+            Start();
+            Login();
+            Click("MainMenuPanel/exitButton");
+            Click("ConfirmPanel/cancelButton");
+            Assert.False(Engine.quitRequested);
+            Click("MainMenuPanel/exitButton");
+            Click("ConfirmPanel/confirmButton");
+            Assert.True(Engine.quitRequested);
+        }
+
+        [Fact]
+        public void EachStatePlaysItsMusicAndTaskClicksSound()
+        {
+            Start();
+            var audio = scene.Get<AudioManager>();
+            Assert.Equal("music-menu", audio.musicSource.clip.name);
+            Login();
+            EnterMap();
+            Assert.Equal("music-map", audio.musicSource.clip.name);
+            Assert.True(audio.musicSource.isPlaying);
+            Click("LevelSelectionPanel/LevelManager/Unit101/button");
+            Assert.Equal("click", audio.uiSource.lastOneShot.name);
+            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+            Click("TaskSelectionUI/taskButton0");
+            Assert.Equal("music-game", audio.musicSource.clip.name);
+        }
+    }
+}
