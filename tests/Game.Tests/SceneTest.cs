@@ -62,6 +62,9 @@ namespace Game.Tests
             if (Shown("MentorSelectUI")) Click("MentorSelectUI/itemParent/MentorSelectItem(Clone)#" + mentor);
         }
 
+        /// <summary>The errors a test provoked on purpose and has checked.</summary>
+        protected void ForgetLoggedErrors() => log.RemoveAll(l => l.StartsWith("Error"));
+
         public void Dispose()
         {
             Application.logMessageReceived -= Record;
