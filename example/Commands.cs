@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -50,6 +51,19 @@ namespace Example
             if (go.GetComponent<Button>() is Button button && button != null) { if (!button.IsInteractable()) throw new InvalidOperationException(path + " is not interactable"); button.Press(); }
             else if (go.GetComponent<Toggle>() is Toggle toggle && toggle != null) toggle.Press();
             else throw new ArgumentException(path + " is neither a button nor a toggle");
+        }
+
+        /// <summary>A pointer drag from one object onto another, with the events an EventSystem sends on the way.</summary>
+        public static void Drag(string fromPath, string toPath)
+        {
+            GameObject from = Find(fromPath), to = Find(toPath);
+            var data = new PointerEventData { pointerDrag = from, dragging = true, position = to.transform.position };
+            foreach (var handler in from.GetComponents<IBeginDragHandler>()) handler.OnBeginDrag(data);
+            foreach (var handler in from.GetComponents<IDragHandler>()) handler.OnDrag(data);
+            foreach (var handler in to.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(data);
+            foreach (var handler in to.GetComponents<IDropHandler>()) handler.OnDrop(data);
+            data.dragging = false;
+            foreach (var handler in from.GetComponents<IEndDragHandler>()) handler.OnEndDrag(data);
         }
 
         public static void Type(string path, string text)

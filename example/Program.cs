@@ -8,7 +8,7 @@ using UnityEngine.UI;
 if (args.Length > 0) Application.persistentDataPath = args[0];
 var scene = GameScene.Build().Start();
 Engine.Run(0.1f);
-Console.WriteLine("Ready. Commands: call <Component> <Method> [args], click <path>, type <path> <text>, wait <seconds>, show, quit");
+Console.WriteLine("Ready. Commands: call <Component> <Method> [args], click <path>, type <path> <text>, drag <path> <path>, wait <seconds>, show, quit");
 string line;
 while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
 {
@@ -21,6 +21,7 @@ while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
             case "call": Commands.Call(scene, parts[1], parts.Length > 2 ? parts[2] : ""); break;
             case "click": Commands.Click(parts[1]); break;
             case "type": Commands.Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
+            case "drag": Commands.Drag(parts[1], parts[2]); break;
             case "wait": Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "show": Console.Write(Commands.Show()); break;
             case "quit": Engine.quitRequested = true; break;

@@ -1,0 +1,136 @@
+using Example;
+using Template.PelroNor;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Each task type played from the map, scored by its screen's own rule, ending in the results.</summary>
+    public class TaskTests : SceneTest
+    {
+        const string TaskParent = "PlayManager/playPanel/taskParent/";
+
+        TaskManager taskManager => scene.Get<TaskManager>();
+
+        void OpenTask(int unitId, int taskButton)
+        {
+            Start();
+            Login();
+            EnterMap();
+            Click("LevelSelectionPanel/LevelManager/Unit" + unitId + "/button");
+            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+            Click("TaskSelectionUI/taskButton" + taskButton);
+            if (Shown("IntroTaskPanel")) Click("IntroTaskPanel/closeButton");
+        }
+
+        void AnswerWith(string screen, string answerText)
+        {
+            var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
+            var index = System.Array.FindIndex(toggles, t => t.buttonTxt.text == answerText) + 1;
+            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#" + index);
+            Click(TaskParent + screen + "/continueButton");
+            Wait(1f);
+        }
+
+        void AssertCompleted(int earned, int total)
+        {
+            Assert.Equal(SceneStateType.results, State);
+            Assert.Equal(earned, taskManager.currentTaskScore);
+            Assert.Equal(total, taskManager.currentTaskUI.totalScore);
+            Assert.Equal(earned.ToString(), Commands.Find("ResultPanel/itemParent").GetComponentsInChildren<ResultItem>()[1].valueTxt.text);
+        }
+
+        [Fact]
+        public void TrueFalseCountsTheCorrectAnswersPoints()
+        {
+            OpenTask(101, 0);
+            var questions = ((TrueFalseSet)scene.Resolve<ContentManager>().ReturnTaskByTaskId(1)).questions;
+            for (int i = 0; i < 3; i++)
+            {
+                var question = questions.First(q => q.questionText == Text(TaskParent + "TrueFalseTask(Clone)/questionTxt"));
+                bool answerRight = i != 1;
+                AnswerWith("TrueFalseTask(Clone)", question.isCorrect == answerRight ? "True" : "False");
+            }
+            AssertCompleted(20, 30);
+        }
+
+        [Fact]
+        public void MultipleChoiceCountsTheCorrectAnswersPointsAfterItsFeedback()
+        {
+            OpenTask(101, 1);
+            var questions = ((MultipleChoiceSet)scene.Resolve<ContentManager>().ReturnTaskByTaskId(2)).questions;
+            for (int i = 0; i < 2; i++)
+            {
+                var question = questions.First(q => q.questionText == Text(TaskParent + "MultipleChoiceTask(Clone)/questionTxt"));
+                AnswerWith("MultipleChoiceTask(Clone)", question.answers.First(a => a.isCorrect).answerText);
+            }
+            Assert.Equal("Well done!", Text(TaskParent + "MultipleChoiceTask(Clone)/feedbackTxt"));
+            Click(TaskParent + "MultipleChoiceTask(Clone)/endTaskButton");
+            AssertCompleted(20, 20);
+        }
+
+        [Fact]
+        public void DecisionTreeFollowsEachAnswersTargetAndScoresTheLastAnswer()
+        {
+            OpenTask(101, 2);
+            AnswerWith("DecisionTreeTask(Clone)", "Ask a colleague");
+            Assert.Equal("Your colleague finds it in storage. You…", Text(TaskParent + "DecisionTreeTask(Clone)/questionTxt"));
+            AnswerWith("DecisionTreeTask(Clone)", "Leave it there");
+            Assert.Equal("The visitor waits in vain.", Text(TaskParent + "DecisionTreeTask(Clone)/questionTxt"));
+            Click(TaskParent + "DecisionTreeTask(Clone)/endTaskButton");
+            AssertCompleted(2, 10);
+        }
+
+        [Fact]
+        public void MemoryClosesAWrongPairAndCompletesWhenEveryPairMatches()
+        {
+            OpenTask(102, 0);
+            var buttons = Commands.Find(TaskParent + "MemoryTask(Clone)/answerParent").GetComponentsInChildren<MemoryButton>();
+            string Path(MemoryButton b) => TaskParent + "MemoryTask(Clone)/answerParent/" + b.name + "/button";
+            var first = buttons[0];
+            var wrong = buttons.First(b => b.matchId != first.matchId);
+            Click(Path(first));
+            Click(Path(wrong));
+            Assert.Equal(MemoryButtonState.open, wrong.memoryButtonState);
+            Wait(1f);
+            Assert.Equal(MemoryButtonState.closed, first.memoryButtonState);
+            Assert.Equal(MemoryButtonState.closed, wrong.memoryButtonState);
+            foreach (var pair in buttons.GroupBy(b => b.matchId))
+            {
+                Click(Path(pair.First()));
+                Click(Path(pair.Last()));
+                Wait(1f);
+                Assert.All(pair, b => Assert.Equal(MemoryButtonState.correct, b.memoryButtonState));
+            }
+            Wait(1f);
+            AssertCompleted(30, 30);
+        }
+
+        [Fact]
+        public void DragSendsAnItemBackFromAnOccupiedZoneAndScoresTheMatchingZones()
+        {
+            OpenTask(102, 1);
+            var items = Commands.Find(TaskParent + "DragTask(Clone)/dragParent").GetComponentsInChildren<DragItem>();
+            var zones = Commands.Find(TaskParent + "DragTask(Clone)/dropZoneParent").GetComponentsInChildren<DropZoneItem>();
+            string ItemPath(DragItem item) => TaskParent + "DragTask(Clone)/dragParent/" + item.transform.parent.name + "/" + item.name;
+            string ZonePath(DropZoneItem zone) => TaskParent + "DragTask(Clone)/dropZoneParent/" + zone.name;
+            var wrongItem = items.First(i => i.matchId != zones[0].matchId);
+            Commands.Drag(ItemPath(wrongItem), ZonePath(zones[0]));
+            var otherItem = items.First(i => i != wrongItem);
+            var home = otherItem.transform.parent;
+            Commands.Drag(ItemPath(otherItem), ZonePath(zones[0]));
+            Assert.Same(home, otherItem.transform.parent);
+            Assert.Same(wrongItem, zones[0].childItem);
+            foreach (var zone in zones.Skip(1))
+            {
+                var match = items.FirstOrDefault(i => i.active && i.matchId == zone.matchId) ?? items.First(i => i.active);
+                Commands.Drag(TaskParent + "DragTask(Clone)/dragParent/" + match.transform.parent.name + "/" + match.name, ZonePath(zone));
+            }
+            Wait(1f);
+            int matched = zones.Count(z => z.childItem.matchId == z.matchId);
+            if (Shown(TaskParent + "DragTask(Clone)/endTaskButton")) Click(TaskParent + "DragTask(Clone)/endTaskButton");
+            AssertCompleted(matched * 10, 30);
+        }
+    }
+}
