@@ -214,6 +214,9 @@ namespace Example
             Scene<UITabNavigator>("UITabNavigator", true).keyCodes = new[] { KeyCode.Tab };
             var timer = Scene<Timer>("Timer", true);
             timer.miliseconds = true;
+            var timeUp = NewPrefab("TimeUp").AddComponent<AudioSource>();
+            timeUp.clip = Resources.Load<AudioClip>("Game/Sounds/wrong");
+            timer.timeUpPrefab = timeUp.gameObject;
 
             var logo = Scene<LogoScene>("LogoScene", false);
             logo.mainSettings.startDelay = 0.5f;
