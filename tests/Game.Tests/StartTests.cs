@@ -33,7 +33,7 @@ namespace Game.Tests
             Start();
             Login();
             Assert.Equal(SceneStateType.menu, State);
-            Assert.Equal("Demo", Text("MainMenuPanel/userName"));
+            Assert.Equal("demo", Text("MainMenuPanel/userName"));
         }
 
         [Fact]

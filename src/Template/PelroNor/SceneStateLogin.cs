@@ -392,9 +392,11 @@ namespace Template.PelroNor
             // The identification is kept, as an online login does, so a later entry logs in again.
             userDataManager.playerData.SetIdentification(identification);
 
-            // The dummy user details are handled as the server's reply is, which enters the menu.
-            currentCallDescription = "GET_UserDetails";
+            // Dummy user details are requested, but the menu is entered right away without waiting
+            // for them.
             userDataManager.GetDummyJsonCall("userDetails", this);
+
+            ChangeSceneState(SceneStateType.menu);
         }
         #endregion
         
