@@ -228,6 +228,7 @@ namespace Example
             foreach (var field in new[] { "playerNameInputField", "playerPasswordInputField" })
                 ((TMP_InputField)GetField(loginPanel, field)).onValueChanged.AddListener(text => loginPanel.OnInputValueChanged());
             ((Button)GetField(loginPanel, "loginButton")).onClick.AddListener(loginPanel.LoginButtonClicked);
+            ((GameObject)GetField(loginPanel, "loginProgressGO")).SetActive(false);
             Button(loginPanel.gameObject, "languageButton", loginPanel.LanguageButtonClicked);
             Button(loginPanel.gameObject, "exitButton", loginPanel.ExitButtonClicked);
             PlayerEvent(loginPanel.onLoginButtonClicked, login.loginButton);

@@ -6,7 +6,9 @@ using UnityEngine.UI;
 
 // The start: builds the scene, plays it, and reads commands from standard input.
 if (args.Length > 0) Application.persistentDataPath = args[0];
-var scene = GameScene.Build().Start();
+var scene = GameScene.Build();
+Engine.realTime = true;
+scene.Start();
 Engine.Run(0.1f);
 Console.WriteLine("Ready. Commands: call <Component> <Method> [args], click <path>, type <path> <text>, drag <path> <path>, wait <seconds>, show, quit");
 string line;

@@ -14,6 +14,10 @@ namespace UnityEngine
     public static class Engine
     {
         public static float frameTime = 0.02f;
+        /// <summary>Frames keep pace with the wall clock, as on a device; off, they run as fast as they can.</summary>
+        public static bool realTime;
+        static readonly System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
+        static double clockOffset;
         public static bool sceneActive { get; private set; }
         public static bool quitRequested;
         public static readonly List<Exception> errors = new List<Exception>();
@@ -32,7 +36,8 @@ namespace UnityEngine
             foreach (var root in roots.ToList()) root.destroyed = true;
             roots.Clear(); coroutines.Clear(); destroyQueue.Clear(); frameHooks.Clear(); fixedHooks.Clear();
             live.Clear(); errors.Clear();
-            sceneActive = false; quitRequested = false;
+            sceneActive = false; quitRequested = false; realTime = false;
+            clock.Reset();
             Time.Reset();
         }
 
@@ -63,6 +68,13 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(frameTime);
+            if (realTime)
+            {
+                if (!clock.IsRunning) { clock.Start(); clockOffset = Time.unscaledTime - clock.Elapsed.TotalSeconds; }
+                double ahead = Time.unscaledTime - clockOffset - clock.Elapsed.TotalSeconds;
+                if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                else clockOffset += ahead;
+            }
             foreach (var mb in Snapshot()) StartIfNeeded(mb);
             if (Time.timeScale > 0)
             {

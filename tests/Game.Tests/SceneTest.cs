@@ -63,15 +63,15 @@ namespace Game.Tests
         }
 
         /// <summary>The errors a test provoked on purpose and has checked.</summary>
-        protected void ForgetLoggedErrors() => log.RemoveAll(l => l.StartsWith("Error"));
+        protected void ForgetLoggedErrors() => log.RemoveAll(l => l.StartsWith("Error") || l.StartsWith("Exception"));
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Application.logMessageReceived -= Record;
             if (System.IO.Directory.Exists(saveFolder)) System.IO.Directory.Delete(saveFolder, true);
             var errors = Engine.errors.Select(e => e.ToString()).Concat(log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception"))).ToList();
             Engine.Reset();
-            Assert.Empty(errors);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
     }
 }
