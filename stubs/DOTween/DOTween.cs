@@ -10,7 +10,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, OutBack, InBack, InOutBack, OutBounce, OutElastic }
+    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
 
     public abstract class ABSSequentiable { }
 
@@ -23,7 +23,6 @@ namespace DG.Tweening
         internal Action<float> apply;
         internal TweenCallback onComplete;
         internal Ease ease;
-        public bool active => running.Contains(this);
 
         internal static T Start<T>(T tween) where T : Tween
         {

@@ -12,15 +12,11 @@ namespace TMPro
         [SerializeField] string textValue = "";
         public virtual string text { get => textValue; set => textValue = value ?? ""; }
         public Material fontSharedMaterial;
-        public float fontSize = 36f;
-        public bool enableWordWrapping = true;
-        public int maxVisibleCharacters = 99999;
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_InputField : Selectable
     {
@@ -28,9 +24,7 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onSubmit = new SubmitEvent();
         public TMP_Text textComponent;
-        public int characterLimit;
         [SerializeField] string fieldText = "";
 
         public string text
@@ -45,6 +39,5 @@ namespace TMPro
             if (textComponent != null) textComponent.text = fieldText;
         }
         public void ActivateInputField() { isFocused = true; Select(); }
-        public void DeactivateInputField() => isFocused = false;
     }
 }

@@ -30,8 +30,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake;
+        public float volume = 1f;
+        public bool loop;
         bool playing, paused;
         float startedAt, pausedAt;
 
@@ -56,7 +56,6 @@ namespace UnityEngine
         static Camera mainCamera;
         public static Camera main => mainCamera ?? (mainCamera = new GameObject("Main Camera").AddComponent<Camera>());
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     public class Canvas : Behaviour
@@ -67,7 +66,7 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool blocksRaycasts = true, interactable = true;
+        public bool blocksRaycasts = true;
     }
 
     public class CanvasRenderer : Component
@@ -88,7 +87,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class AnimationClip : Object { public float length = 1f; }
@@ -97,9 +95,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        public string lastTrigger;
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new[] { new AnimatorClipInfo { clip = new AnimationClip { name = "Idle" } } };
-        public void SetTrigger(string name) => lastTrigger = name;
+        public void SetTrigger(string name) { }
         public void SetBool(string name, bool value) { }
         public void SetFloat(string name, float value) { }
         public void SetInteger(string name, int value) { }
@@ -110,10 +107,8 @@ namespace UnityEngine
         public struct Particle { public Vector3 position { get; set; } }
         public bool isPlaying { get; private set; }
         public bool IsAlive(bool withChildren) => isPlaying;
-        public bool IsAlive() => isPlaying;
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void Clear() { }
         public int GetParticles(Particle[] particles) => 0;
         public void SetParticles(Particle[] particles, int size) { }
     }
@@ -127,5 +122,4 @@ namespace UnityEngine
     }
 
     public class Collider2D : Behaviour { public bool isTrigger; }
-    public class BoxCollider2D : Collider2D { }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected List<Delegate> listeners = new List<Delegate>();
-        public int listenerCount => listeners.Count;
         public void RemoveAllListeners() => listeners.Clear();
 
         protected void Call(params object[] args)

@@ -13,18 +13,15 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public string text { get; internal set; }
-        public byte[] data => text == null ? null : Encoding.UTF8.GetBytes(text);
     }
 
     public class UploadHandler
     {
         public byte[] data { get; internal set; }
-        public string contentType { get; set; }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -40,7 +37,7 @@ namespace UnityEngine.Networking
         public int timeout { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
+        long responseCode;
         public bool isDone => sending != null && sending.IsCompleted;
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
         public UploadHandler uploadHandler { get; set; }
@@ -50,14 +47,13 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
         public static UnityWebRequest Put(string uri, byte[] bodyData) =>
             new UnityWebRequest(uri, "PUT") { uploadHandler = new UploadHandler { data = bodyData } };
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             sending = Task.Run(Send);
-            return new UnityWebRequestAsyncOperation { webRequest = this, doneCheck = () => isDone };
+            return new UnityWebRequestAsyncOperation { doneCheck = () => isDone };
         }
 
         async Task Send()
@@ -72,7 +68,7 @@ namespace UnityEngine.Networking
                 if (uploadHandler?.data != null)
                 {
                     request.Content = new ByteArrayContent(uploadHandler.data);
-                    request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType ?? uploadHandler.contentType ?? "application/octet-stream");
+                    request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType ?? "application/octet-stream");
                 }
                 using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 30));
                 using var response = await client.SendAsync(request, cts.Token);
@@ -99,12 +95,10 @@ namespace UnityEngine.Networking
 namespace UnityEngine.Video
 {
     public enum VideoSource { VideoClip, Url }
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
 
     public class VideoClip : Object
     {
         public ulong frameCount { get; set; } = 100;
-        public double frameRate { get; set; } = 25;
     }
 
     public class VideoPlayer : Behaviour
@@ -117,7 +111,7 @@ namespace UnityEngine.Video
         public VideoClip clip;
         public string url;
         public RenderTexture targetTexture;
-        public bool isLooping, playOnAwake;
+        public bool isLooping;
         public long frame { get; set; }
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }

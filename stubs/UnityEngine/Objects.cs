@@ -62,7 +62,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
@@ -174,7 +173,6 @@ namespace UnityEngine
         }
         public Quaternion rotation { get => localRotation; set => localRotation = value; }
         public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
-        public Vector3 lossyScale => localScale;
 
         public Transform GetChild(int index) => children[index];
         public int GetSiblingIndex() => parentTransform == null ? Engine.roots.IndexOf(gameObject) : parentTransform.children.IndexOf(this);
@@ -185,8 +183,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -200,7 +196,6 @@ namespace UnityEngine
             Engine.Refresh(gameObject);
         }
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
         public void Rotate(Vector3 eulers) => localEulerAngles = localEulerAngles + eulers;
         public void Translate(Vector3 translation) => localPosition = localPosition + translation;
         public Vector3 TransformPoint(Vector3 p) => position + p;
@@ -275,7 +270,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

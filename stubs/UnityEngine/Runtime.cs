@@ -16,10 +16,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime => Engine.frameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
 
         internal static void Advance(float dt)
         {
@@ -49,7 +47,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -128,8 +126,6 @@ namespace UnityEngine
             });
         }
         public bool isDone => reply.IsCompleted;
-        public int time => reply.IsCompleted ? (int)reply.Result : -1;
-        public void DestroyPing() { }
     }
 
     public class TextAsset : Object
@@ -172,9 +168,6 @@ namespace UnityEngine
         public bool HasProperty(string name) => properties.ContainsKey(name);
         public void SetColor(string name, Color value) => properties[name] = value;
         public void SetFloat(string name, float value) => properties[name] = value;
-        public void SetInt(string name, int value) => properties[name] = value;
-        public float GetFloat(string name) => properties.TryGetValue(name, out var v) ? Convert.ToSingle(v) : 0f;
-        public Color GetColor(string name) => properties.TryGetValue(name, out var v) ? (Color)v : default;
     }
 
     public static class Resources
@@ -236,7 +229,7 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, KeypadEnter, LeftShift, RightShift, UpArrow, DownArrow, LeftArrow, RightArrow, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Mouse0 }
+    public enum KeyCode { None, Tab, Return, KeypadEnter, LeftShift, RightShift }
 
     /// <summary>No keyboard here: keys are up unless a test presses one for a frame.</summary>
     public static class Input
@@ -244,9 +237,6 @@ namespace UnityEngine
         public static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         public static bool GetKey(KeyCode key) => pressed.Contains(key);
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool anyKeyDown => pressed.Count > 0;
-        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public struct Resolution
@@ -284,13 +274,8 @@ namespace UnityEngine
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute { public RequireComponent(Type requiredComponent) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -14,16 +14,12 @@ namespace UnityEngine.EventSystems
         public bool IsActive() => isActiveAndEnabled;
     }
 
-    public class AbstractEventData { public bool used; }
-    public class BaseEventData : AbstractEventData
-    {
-        public GameObject selectedObject { get; set; }
-    }
+    public class AbstractEventData { }
+    public class BaseEventData : AbstractEventData { }
 
     public class PointerEventData : BaseEventData
     {
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerEnter { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public bool dragging { get; set; }
@@ -41,8 +37,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -60,17 +54,13 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => (RectTransform)transform;
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
-        public virtual void SetAllDirty() { }
     }
 
-    public class MaskableGraphic : Graphic { public bool maskable = true; }
+    public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Type type;
         public float fillAmount = 1f;
         public bool preserveAspect;
         public float alphaHitTestMinimumThreshold;
@@ -86,7 +76,6 @@ namespace UnityEngine.UI
         static readonly List<Selectable> enabledSelectables = new List<Selectable>();
         public static Selectable[] allSelectablesArray => enabledSelectables.Where(s => s != null).ToArray();
         public bool interactable = true;
-        public Graphic targetGraphic;
         public bool IsInteractable() => interactable;
         public void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
         void OnEnable() => enabledSelectables.Add(this);
@@ -118,8 +107,6 @@ namespace UnityEngine.UI
             foreach (var t in toggles.ToList())
                 if (t != on && t.isOn) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
         }
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
     }
 
     public class Toggle : Selectable
@@ -128,7 +115,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool toggleIsOn;
         [SerializeField] ToggleGroup toggleGroup;
-        public Graphic graphic;
 
         public ToggleGroup group
         {
@@ -166,7 +152,6 @@ namespace UnityEngine.UI
         public bool wholeNumbers;
         [SerializeField] float sliderValue;
         public float value { get => sliderValue; set => Set(value, true); }
-        public void SetValueWithoutNotify(float input) => Set(input, false);
         void Set(float input, bool sendCallback)
         {
             input = Mathf.Clamp(input, minValue, maxValue);
@@ -197,10 +182,6 @@ namespace UnityEngine.UI
     }
 
     public class BaseMeshEffect : UIBehaviour { }
-    public class Shadow : BaseMeshEffect { public Color effectColor = new Color(0, 0, 0, 0.5f); public Vector2 effectDistance; }
+    public class Shadow : BaseMeshEffect { public Color effectColor = new Color(0, 0, 0, 0.5f); }
     public class Outline : Shadow { }
-    public class LayoutGroup : UIBehaviour { }
-    public class VerticalLayoutGroup : LayoutGroup { }
-    public class HorizontalLayoutGroup : LayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { }
 }

@@ -15,13 +15,10 @@ namespace Zenject
 {
     [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter)]
     public class InjectAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter)]
-    public class InjectOptionalAttribute : Attribute { }
 
     public interface IInitializable { void Initialize(); }
     public interface ITickable { void Tick(); }
     public interface IFixedTickable { void FixedTick(); }
-    public interface ILateTickable { void LateTick(); }
     public interface IFactory<out T> { T Create(); }
 
     public class ZenjectException : Exception
@@ -80,9 +77,6 @@ namespace Zenject
             Register(typeof(TFactory), p);
             return new FactoryToChoiceIdBinder<T>(p);
         }
-
-        public bool HasBinding<T>() => HasBinding(typeof(T));
-        public bool HasBinding(Type t) => bindings.ContainsKey(t) || (parent?.HasBinding(t) ?? false);
 
         public T Resolve<T>() => (T)Resolve(typeof(T));
 
@@ -151,7 +145,7 @@ namespace Zenject
                 var ctor = ctors.FirstOrDefault(c => c.IsDefined(typeof(InjectAttribute)))
                     ?? ctors.Where(c => c.IsPublic).OrderBy(c => c.GetParameters().Length).FirstOrDefault()
                     ?? throw new ZenjectException("No constructor for '" + type.Name + "'");
-                var args = ctor.GetParameters().Select(ResolveParameter).ToArray();
+                var args = ctor.GetParameters().Select(p => Resolve(p.ParameterType)).ToArray();
                 obj = ctor.Invoke(args);
                 Keep(p, obj);
                 Inject(obj);
@@ -167,12 +161,6 @@ namespace Zenject
             p.hasInstance = true;
         }
 
-        object ResolveParameter(ParameterInfo parameter)
-        {
-            if (parameter.IsDefined(typeof(InjectOptionalAttribute)) && !HasBinding(parameter.ParameterType)) return null;
-            return Resolve(parameter.ParameterType);
-        }
-
         /// <summary>Fills an object's [Inject] fields and properties, then calls its [Inject] methods, base classes first.</summary>
         public void Inject(object obj)
         {
@@ -182,15 +170,15 @@ namespace Zenject
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (var t in hierarchy)
             {
-                foreach (var f in t.GetFields(flags).Where(f => f.IsDefined(typeof(InjectAttribute)) || f.IsDefined(typeof(InjectOptionalAttribute))))
-                    if (!f.IsDefined(typeof(InjectOptionalAttribute)) || HasBinding(f.FieldType)) f.SetValue(obj, Resolve(f.FieldType));
+                foreach (var f in t.GetFields(flags).Where(f => f.IsDefined(typeof(InjectAttribute))))
+                    f.SetValue(obj, Resolve(f.FieldType));
                 foreach (var pr in t.GetProperties(flags).Where(pr => pr.IsDefined(typeof(InjectAttribute))))
                     pr.SetValue(obj, Resolve(pr.PropertyType));
             }
             foreach (var t in hierarchy)
                 foreach (var m in t.GetMethods(flags).Where(m => m.IsDefined(typeof(InjectAttribute))))
                 {
-                    var args = m.GetParameters().Select(ResolveParameter).ToArray();
+                    var args = m.GetParameters().Select(p => Resolve(p.ParameterType)).ToArray();
                     try { m.Invoke(obj, args); }
                     catch (TargetInvocationException e) { throw new ZenjectException("Error in " + t.Name + "." + m.Name + ": " + e.InnerException?.Message, e.InnerException); }
                 }
@@ -200,8 +188,6 @@ namespace Zenject
         {
             foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>(true)) Inject(mb);
         }
-
-        public T Instantiate<T>() => (T)Build(new Provider { concrete = typeof(T) });
     }
 
     public class ScopeConcreteIdArgConditionCopyNonLazyBinder
@@ -209,9 +195,6 @@ namespace Zenject
         internal readonly Provider provider;
         internal ScopeConcreteIdArgConditionCopyNonLazyBinder(Provider provider) { this.provider = provider; }
         public ScopeConcreteIdArgConditionCopyNonLazyBinder AsSingle() { provider.single = true; return this; }
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder AsCached() => AsSingle();
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder AsTransient() { provider.single = false; return this; }
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder NonLazy() => this;
     }
 
     public class FromBinderNonGeneric : ScopeConcreteIdArgConditionCopyNonLazyBinder
