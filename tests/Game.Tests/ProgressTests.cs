@@ -44,6 +44,9 @@ namespace Game.Tests
             manager.UpdateUserDataLevels(3, 31, 20, UnitStatus.completed);
             Assert.Equal("", manager.activeUserData.progressData.ReturnNodeById(3).bonusType ?? "");
             Assert.Equal("completed", manager.activeUserData.userCustomData.gameStatus);
+
+            manager.UpdateUserDataLevels(1, 11, 5, UnitStatus.completed);
+            Assert.Equal("completed", manager.activeUserData.progressData.ReturnNodeById(3).nodeState);
             Assert.Equal(new[] { 1, 2, 3 }, manager.activeUserData.progressData.nodes.Select(n => n.nodeId));
         }
 

@@ -403,14 +403,16 @@ namespace Template.PelroNor
         }
 
         /// <summary>
-        /// Only the state string changes. Stars and bonus stay as they are.
+        /// Only the state string of the level's locked units changes, so a level already played
+        /// keeps its progress when a result of the level before comes in again. Stars and bonus
+        /// stay as they are.
         /// </summary>
         public void UpdateAllUnitsStatusInLevel(UserSavedData userSavedData, int level, UnitStatus unitStatus)
         {
             List<NodeProgress> nodesInLevel = userSavedData.progressData.nodes.Where(item => item.Level() == level).ToList();
             foreach (NodeProgress nodeProgress in nodesInLevel)
             {
-                if(nodeProgress != null)
+                if(nodeProgress != null && nodeProgress.nodeState == UnitStatus.locked.ToString())
                 {
                     UpdateUnitStatus(nodeProgress, unitStatus);
                 }
