@@ -31,7 +31,7 @@ while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
         }
         if (parts[0] != "wait" && parts[0] != "show") Engine.Step();
     }
-    catch (Exception e) when (e is InvalidOperationException || e is ArgumentException || e is IndexOutOfRangeException || e is TargetInvocationException || e is FormatException)
+    catch (Exception e)
     {
         Console.WriteLine("! " + (e.InnerException ?? e).Message);
     }

@@ -231,12 +231,11 @@ namespace UnityEngine
 
     public enum KeyCode { None, Tab, Return, KeypadEnter, LeftShift, RightShift }
 
-    /// <summary>No keyboard here: keys are up unless a test presses one for a frame.</summary>
+    /// <summary>No keyboard here: every key is up.</summary>
     public static class Input
     {
-        public static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
-        public static bool GetKey(KeyCode key) => pressed.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
+        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => false;
     }
 
     public struct Resolution
