@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Events (not Unity): UnityEvent with listeners that Invoke calls. A scene's
 // persistent calls are listeners added by whoever builds the scene; Instantiate copies them and
-// points the ones that target an object inside the copied hierarchy at its copy.
+// points the ones that target an object inside the copied hierarchy at its copy. Also the namespaces
+// UnityEngine.Audio and UnityEngine.Serialization (named by usings only) and SceneManagement: one
+// scene, built in code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
