@@ -54,7 +54,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         static Camera mainCamera;
-        public static Camera main => mainCamera ?? (mainCamera = new GameObject("Main Camera").AddComponent<Camera>());
+        public static Camera main => mainCamera != null ? mainCamera : (mainCamera = new GameObject("Main Camera").AddComponent<Camera>());
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
     }
 

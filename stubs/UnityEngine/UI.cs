@@ -28,7 +28,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static EventSystem currentSystem;
-        public static EventSystem current { get => currentSystem ?? (currentSystem = new GameObject("EventSystem").AddComponent<EventSystem>()); set => currentSystem = value; }
+        public static EventSystem current { get => currentSystem != null ? currentSystem : (currentSystem = new GameObject("EventSystem").AddComponent<EventSystem>()); set => currentSystem = value; }
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
     }
