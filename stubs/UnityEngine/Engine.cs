@@ -27,8 +27,9 @@ namespace UnityEngine
         internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
         internal static readonly List<Action> frameHooks = new List<Action>();
         internal static readonly List<Action> fixedHooks = new List<Action>();
+        // Awake behaviours in execution order, then in the order they woke.
         static readonly List<MonoBehaviour> live = new List<MonoBehaviour>();
-        static long order;
+        static readonly Dictionary<Type, int> executionOrders = new Dictionary<Type, int>();
 
         /// <summary>Forgets every object, coroutine and hook: a new, empty scene.</summary>
         public static void Reset()
@@ -88,8 +89,14 @@ namespace UnityEngine
             ProcessDestroyQueue();
         }
 
-        static List<MonoBehaviour> Snapshot() =>
-            live.Where(m => !m.destroyed).OrderBy(m => m.executionOrder).ThenBy(m => m.registration).ToList();
+        static List<MonoBehaviour> Snapshot() => live.Where(m => !m.destroyed).ToList();
+
+        internal static int ExecutionOrder(Type type)
+        {
+            if (!executionOrders.TryGetValue(type, out var order))
+                executionOrders[type] = order = type.GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
+            return order;
+        }
 
         static bool Runs(MonoBehaviour mb) => !mb.destroyed && mb.onEnableCalled && mb.started;
 
@@ -153,8 +160,7 @@ namespace UnityEngine
             if (goActive && !mb.awoken)
             {
                 mb.awoken = true;
-                mb.registration = order++;
-                live.Add(mb);
+                live.Insert(live.FindLastIndex(m => m.executionOrder <= mb.executionOrder) + 1, mb);
                 Send(mb, "Awake");
             }
             bool shouldEnable = goActive && mb.enabled && !mb.destroyed;

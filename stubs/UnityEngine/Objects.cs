@@ -245,8 +245,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, onEnableCalled, started;
-        internal long registration;
-        internal int executionOrder => GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
+        internal int executionOrder => Engine.ExecutionOrder(GetType());
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartNamed(routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
