@@ -69,19 +69,11 @@ namespace Example
 
         static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
-        static IEnumerable<FieldInfo> SerializedFields(Type type)
-        {
-            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField)))
-                        yield return f;
-        }
-
         /// <summary>Gives every empty UI field of the component a child object holding it.</summary>
         static T Fill<T>(T component) where T : Component
         {
             Assets.FillDefaults(component, 0);
-            foreach (var f in SerializedFields(component.GetType()))
+            foreach (var f in Assets.SerializedFields(component.GetType()))
             {
                 var t = f.FieldType;
                 if (f.GetValue(component) is Object existing && existing != null) continue;
@@ -103,10 +95,10 @@ namespace Example
         }
 
         static void SetField(object target, string name, object value) =>
-            SerializedFields(target.GetType()).First(f => f.Name == name).SetValue(target, value);
+            Assets.SerializedFields(target.GetType()).First(f => f.Name == name).SetValue(target, value);
 
         static object GetField(object target, string name) =>
-            SerializedFields(target.GetType()).First(f => f.Name == name).GetValue(target);
+            Assets.SerializedFields(target.GetType()).First(f => f.Name == name).GetValue(target);
 
         static Button Button(GameObject parent, string name, UnityAction onClick)
         {
