@@ -58,7 +58,6 @@ namespace Template.PelroNor
             this.onComplete = onComplete;
             lines = dialogueSet?.lineLocaleKeys ?? new List<string>();
             if (settings.debugOn) Debug.Log("Dialogue: " + dialogueSet?.description + ", lines: " + lines.Count);
-            ClearItems();
             lineIndex = -1;
             skipButton?.gameObject.SetActive(allowSkip);
             speakerImage?.gameObject.SetActive(showSpeaker);
