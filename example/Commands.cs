@@ -48,9 +48,24 @@ namespace Example
         {
             var go = Find(path);
             if (!go.activeInHierarchy) throw new InvalidOperationException(path + " is not shown");
+            go.GetComponent<Selectable>()?.Select();
             if (go.GetComponent<Button>() is Button button && button != null) { if (!button.IsInteractable()) throw new InvalidOperationException(path + " is not interactable"); button.Press(); }
             else if (go.GetComponent<Toggle>() is Toggle toggle && toggle != null) toggle.Press();
             else throw new ArgumentException(path + " is neither a button nor a toggle");
+        }
+
+        /// <summary>A drag given as one line of two paths, whose names may hold spaces: split where both halves name shown objects.</summary>
+        public static void Drag(string paths)
+        {
+            var cut = Enumerable.Range(0, paths.Length).FirstOrDefault(i => paths[i] == ' ' && IsShown(paths[..i]) && IsShown(paths[(i + 1)..]));
+            if (cut == 0) throw new ArgumentException("No two shown objects in " + paths);
+            Drag(paths[..cut], paths[(cut + 1)..]);
+        }
+
+        static bool IsShown(string path)
+        {
+            try { return Find(path).activeInHierarchy; }
+            catch (ArgumentException) { return false; }
         }
 
         /// <summary>A pointer drag from one object onto another, with the events an EventSystem sends on the way.</summary>
@@ -69,6 +84,7 @@ namespace Example
         public static void Type(string path, string text)
         {
             var go = Find(path);
+            go.GetComponent<Selectable>()?.Select();
             if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp && tmp != null) tmp.text = text;
             else if (go.GetComponent<Slider>() is Slider slider && slider != null) slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
             else go.GetComponent<InputField>().text = text;

@@ -145,6 +145,7 @@ namespace Example
             SetField(multipleChoice, "numberOfAnswerToggles", 3);
             multipleChoice.continueButton.onClick.AddListener(multipleChoice.ContinueButtonClicked);
             multipleChoice.endTaskButton.onClick.AddListener(multipleChoice.EndTaskButtonClicked);
+            multipleChoice.endTaskButton.gameObject.SetActive(false);
 
             var decisionTree = Fill(NewPrefab("DecisionTreeTask").AddComponent<TaskDecisionTreeUI>());
             SetField(decisionTree, "numberOfAnswerToggles", 3);
@@ -162,9 +163,11 @@ namespace Example
             }
             Fill(memory);
             memory.endTaskButton.onClick.AddListener(memory.EndTaskButtonClicked);
+            memory.endTaskButton.gameObject.SetActive(false);
 
             var drag = Fill(NewPrefab("DragTask").AddComponent<TaskDragUI>());
             drag.endTaskButton.onClick.AddListener(drag.EndTaskButtonClicked);
+            drag.endTaskButton.gameObject.SetActive(false);
             var dragItem = NewPrefab("DragItem");
             dragItem.AddComponent<CanvasGroup>();
             Fill(dragItem.AddComponent<DragItem>()).canvasGroup = dragItem.GetComponent<CanvasGroup>();
@@ -200,7 +203,8 @@ namespace Example
             gameEvents = Scene<GameEvents>("GameEvents", true);
 
             // Managers
-            Scene<AudioManager>("AudioManager", true);
+            var audioManager = Scene<AudioManager>("AudioManager", true);
+            audioManager.musicSource.loop = audioManager.ambientSource.loop = true;
             Scene<MenuManager>("MenuManager", true);
             Scene<AnimHelper>("AnimHelper", true);
             Scene<UITabNavigator>("UITabNavigator", true).keyCodes = new[] { KeyCode.Tab };
@@ -218,9 +222,14 @@ namespace Example
             // Login
             var loginPanel = Scene<LoginOnlinePanel>("LoginOnlinePanel", false);
             foreach (var field in new[] { "playerNameInputField", "playerPasswordInputField" })
+            {
                 ((TMP_InputField)GetField(loginPanel, field)).onValueChanged.AddListener(text => loginPanel.OnInputValueChanged());
+                ((TMP_InputField)GetField(loginPanel, field)).onSelect.AddListener(text => loginPanel.OnInputSelected());
+            }
             ((Button)GetField(loginPanel, "loginButton")).onClick.AddListener(loginPanel.LoginButtonClicked);
-            ((GameObject)GetField(loginPanel, "loginProgressGO")).SetActive(false);
+            var loginProgress = (GameObject)GetField(loginPanel, "loginProgressGO");
+            ((Component)GetField(loginPanel, "infoTxt")).transform.SetParent(loginProgress.transform, false);
+            loginProgress.SetActive(false);
             Button(loginPanel.gameObject, "languageButton", loginPanel.LanguageButtonClicked);
             Button(loginPanel.gameObject, "exitButton", loginPanel.ExitButtonClicked);
             PlayerEvent(loginPanel.onLoginButtonClicked, login.loginButton);
@@ -240,6 +249,7 @@ namespace Example
             newUserPanel.usernameInputField.transform.SetParent(newUserPanel.inputFieldParent, false);
             newUserPanel.usernameInputField.onValueChanged.AddListener(text => newUserPanel.OnInputValueChanged());
             newUserPanel.usernameInputField.onEndEdit.AddListener(text => newUserPanel.OnEndEdit());
+            newUserPanel.usernameInputField.onSelect.AddListener(text => newUserPanel.OnInputSelected());
             newUserPanel.okButton.onClick.AddListener(newUserPanel.OkButtonClicked);
             newUserPanel.cancelButton.onClick.AddListener(newUserPanel.CancelButtonClicked);
 
@@ -278,7 +288,7 @@ namespace Example
             optionsPanel.sfxSlider.onValueChanged.AddListener(optionsPanel.SfxSliderValueChanged);
             optionsPanel.musicSlider.onValueChanged.AddListener(optionsPanel.MusicSliderValueChanged);
             optionsPanel.resumeButton.onClick.AddListener(optionsPanel.CloseButtonClicked);
-            optionsPanel.exitButton.onClick.AddListener(() => optionsPanel.ExitButtonClicked());
+            optionsPanel.exitButton.onClick.AddListener(() => optionsPanel.ExitButtonClicked(false));
             PlayerEvent(optionsPanel.onClosed, options.resumeButton);
             PlayerEvent(optionsPanel.onExit, options.exitButton);
 
@@ -322,6 +332,8 @@ namespace Example
             PlayerEvent(Button(playManager.playPanel, "optionsButton", () => { }).onClick, play.optionsButton);
             var levelGUI = Scene<LevelGUI>("LevelGUI", true, playManager.playPanel);
             levelGUI.timerGUI = Fill(Child<Template.PelroNor.TimerGUI>(levelGUI.gameObject, "TimerGUI"));
+            timer.timerGameObject.transform.SetParent(levelGUI.transform, false);
+            timer.timerTxt.transform.SetParent(timer.timerGameObject.transform, false);
             var taskManager = Scene<TaskManager>("TaskManager", true);
             taskManager.taskParent.SetParent(playManager.playPanel.transform, false);
             taskManager.timeUpPanel.SetActive(false);

@@ -23,7 +23,7 @@ while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
             case "call": Commands.Call(scene, parts[1], parts.Length > 2 ? parts[2] : ""); break;
             case "click": Commands.Click(parts[1]); break;
             case "type": Commands.Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
-            case "drag": Commands.Drag(parts[1], parts[2]); break;
+            case "drag": Commands.Drag(line.Trim()[4..].Trim()); break;
             case "wait": Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "show": Console.Write(Commands.Show()); break;
             case "quit": Engine.quitRequested = true; break;

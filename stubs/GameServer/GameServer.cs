@@ -1,7 +1,8 @@
 // Stand-in for the game's server (not the real server): a small HTTP server on 127.0.0.1 answering
 // the calls the game's settings name. It checks credentials against its users file, issues bearer
-// tokens and refuses calls without a valid one, stores each user's custom data and progress (in
-// memory, and in a file when given a folder), and builds the leaderboard from the stored scores.
+// tokens and refuses calls without a valid one, stores each user's tokens, custom data and progress
+// (in memory, and in a file when given one, so a restarted server still accepts the tokens it
+// issued), and builds the leaderboard from the stored scores.
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -14,7 +15,6 @@ namespace GameServerStandIn
     {
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, JsonObject> users;
-        readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
         readonly JsonObject store;
         readonly string storeFile;
         readonly object gate = new object();
@@ -137,7 +137,12 @@ namespace GameServerStandIn
                 return;
             }
             string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
-            lock (gate) tokens[token] = username;
+            lock (gate)
+            {
+                if (UserData(username)["tokens"] is not JsonArray issued) UserData(username)["tokens"] = issued = new JsonArray();
+                issued.Add(token);
+                Persist();
+            }
             Reply(context, 200, new JsonObject { ["access_token"] = token });
         }
 
@@ -145,7 +150,8 @@ namespace GameServerStandIn
         {
             var header = request.Headers["Authorization"];
             if (header == null || !header.StartsWith("Bearer ")) return null;
-            lock (gate) return tokens.TryGetValue(header.Substring(7), out var user) ? user : null;
+            string token = header.Substring(7);
+            lock (gate) return store.FirstOrDefault(entry => entry.Value?["tokens"] is JsonArray issued && issued.Any(t => (string)t == token)).Key;
         }
 
         JsonObject UserData(string user)
@@ -158,8 +164,13 @@ namespace GameServerStandIn
         {
             if (body?[key] is not JsonObject value) { Reply(context, 400, Error(400, "Missing " + key)); return; }
             UserData(user)[key] = value.DeepClone();
-            if (storeFile != null) File.WriteAllText(storeFile, store.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+            Persist();
             Reply(context, 200, new JsonObject { [key] = value.DeepClone() });
+        }
+
+        void Persist()
+        {
+            if (storeFile != null) File.WriteAllText(storeFile, store.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
         }
 
         JsonArray Leaderboard()

@@ -22,8 +22,10 @@ namespace TMPro
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SelectionEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
+        public SelectionEvent onSelect = new SelectionEvent();
         public TMP_Text textComponent;
         [SerializeField] string fieldText = "";
 
@@ -32,12 +34,13 @@ namespace TMPro
             get => fieldText;
             set { if (fieldText == (value ?? "")) return; SetTextWithoutNotify(value); onValueChanged.Invoke(fieldText); }
         }
-        public bool isFocused { get; private set; }
+        public bool isFocused => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == gameObject;
         public void SetTextWithoutNotify(string input)
         {
             fieldText = input ?? "";
             if (textComponent != null) textComponent.text = fieldText;
         }
-        public void ActivateInputField() { isFocused = true; Select(); }
+        public void ActivateInputField() => Select();
+        public override void OnSelect(UnityEngine.EventSystems.BaseEventData eventData) => onSelect.Invoke(text);
     }
 }

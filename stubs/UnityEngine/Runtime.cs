@@ -108,7 +108,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    /// <summary>An ICMP echo to an address, done when the reply or the timeout comes.</summary>
+    /// <summary>An ICMP echo to an address, done only when a reply came.</summary>
     public sealed class Ping
     {
         readonly Task<long> reply;
@@ -125,7 +125,7 @@ namespace UnityEngine
                 catch (Exception) { return -1L; }
             });
         }
-        public bool isDone => reply.IsCompleted;
+        public bool isDone => reply.IsCompleted && reply.Result >= 0;
     }
 
     public class TextAsset : Object

@@ -30,7 +30,13 @@ namespace UnityEngine.EventSystems
         static EventSystem currentSystem;
         public static EventSystem current { get => currentSystem != null ? currentSystem : (currentSystem = new GameObject("EventSystem").AddComponent<EventSystem>()); set => currentSystem = value; }
         public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        /// <summary>Selecting another object sends it OnSelect, as Unity's event system does.</summary>
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (selected == currentSelectedGameObject) return;
+            currentSelectedGameObject = selected;
+            selected?.GetComponent<UI.Selectable>()?.OnSelect(new BaseEventData());
+        }
     }
 
     public interface IEventSystemHandler { }
@@ -78,6 +84,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
         public bool IsInteractable() => interactable;
         public void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
+        public virtual void OnSelect(BaseEventData eventData) { }
         void OnEnable() => enabledSelectables.Add(this);
         void OnDisable() => enabledSelectables.Remove(this);
     }

@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.Equal(60000, timer.totalTime);
             Assert.True(timer.running);
             Wait(2.1f);
-            Assert.Equal("00:58", timer.timerTxt.text);
+            Assert.Equal("00:58", Text("PlayManager/playPanel/LevelGUI/timerGameObject/timerTxt"));
         }
 
         [Fact]

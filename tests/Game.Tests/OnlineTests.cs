@@ -14,7 +14,7 @@ namespace Game.Tests
         readonly int port = GameServer.FreePort();
         GameServer server;
 
-        GameServer StartServer() => server = new GameServer(port, System.IO.Path.Combine(System.AppContext.BaseDirectory, "users.json")).Start();
+        GameServer StartServer(string store = null) => server = new GameServer(port, System.IO.Path.Combine(System.AppContext.BaseDirectory, "users.json"), store).Start();
 
         void StartOnline()
         {
@@ -62,7 +62,7 @@ namespace Game.Tests
             StartServer();
             StartOnline();
             LoginOnline(password: "nope");
-            Assert.Equal("Wrong username or password", Text("LoginOnlinePanel/infoTxt"));
+            Assert.Equal("Wrong username or password", Text("LoginOnlinePanel/loginProgressGO/infoTxt"));
             Assert.Equal(SceneStateType.login, State);
             ForgetLoggedErrors();
             Type("LoginOnlinePanel/playerPasswordInputField", "demo123");
@@ -137,18 +137,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStoppedServerLeavesRetryAndLogoutAndRetrySucceedsOnceItRuns()
+        public void AStoppedServerLeavesRetryAndLogoutAndRetrySucceedsOnceItRunsAgain()
         {
+            System.IO.Directory.CreateDirectory(saveFolder);
+            var store = System.IO.Path.Combine(saveFolder, "server-store.json");
+            StartServer(store);
             StartOnline();
-            Login();
-            WaitFor(() => Shown("ConnectingPanel") && Shown("ConnectingPanel/retryCallButton"));
-            Assert.Equal(SceneStateType.login, State);
+            LoginOnline();
+            server.Dispose();
+            Click("MainMenuPanel/playButton");
+            WaitFor(() => Shown("ConnectingPanel/retryCallButton"));
             Assert.True(Shown("ConnectingPanel/logoutCallButton"));
             ForgetLoggedErrors();
-            StartServer();
+            StartServer(store);
             Click("ConnectingPanel/retryCallButton");
-            WaitFor(() => State == SceneStateType.menu);
-            Assert.False(Shown("ConnectingPanel"));
+            WaitFor(() => Shown("AvatarPanel") && !Shown("ConnectingPanel"));
         }
 
         public override void Dispose()

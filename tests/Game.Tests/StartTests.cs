@@ -37,13 +37,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WrongPasswordIsShownAndTheLoginPanelStays()
+        public void WrongPasswordIsShownUntilAFieldIsSelectedAgain()
         {
             Start();
             Login(password: "wrong");
             Assert.Equal(SceneStateType.login, State);
-            Assert.Equal("Wrong username or password", Text("LoginOnlinePanel/infoTxt"));
+            Assert.Equal("Wrong username or password", Text("LoginOnlinePanel/loginProgressGO/infoTxt"));
             Assert.True(Shown("LoginOnlinePanel/loginProgressGO"));
+            Type("LoginOnlinePanel/playerNameInputField", "demo");
+            Assert.False(Shown("LoginOnlinePanel/loginProgressGO"));
         }
 
         [Fact]
@@ -115,7 +117,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LeavingARunningTaskFromOptionsReturnsToTheMapWithoutRecordingIt()
+        public void LeavingARunningTaskFromOptionsAsksFirstThenReturnsToTheMapWithoutRecordingIt()
         {
             Start();
             Login();
@@ -124,6 +126,9 @@ namespace Game.Tests
             while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
             Click("TaskSelectionUI/taskButton0");
             Click("PlayManager/playPanel/optionsButton");
+            Click("OptionsPanel/exitButton");
+            Click("ConfirmPanel/cancelButton");
+            Assert.True(Shown("OptionsPanel"));
             Click("OptionsPanel/exitButton");
             Click("ConfirmPanel/confirmButton");
             Assert.Equal(SceneStateType.levelSelection, State);
@@ -176,6 +181,7 @@ namespace Game.Tests
             Login();
             EnterMap();
             Assert.Equal("music-map", audio.musicSource.clip.name);
+            Wait(3f);
             Assert.True(audio.musicSource.isPlaying);
             Click("LevelSelectionPanel/LevelManager/Unit101/button");
             Assert.Equal("click", audio.uiSource.lastOneShot.name);

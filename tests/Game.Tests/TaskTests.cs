@@ -111,26 +111,16 @@ namespace Game.Tests
         public void DragSendsAnItemBackFromAnOccupiedZoneAndScoresTheMatchingZones()
         {
             OpenTask(102, 1);
-            var items = Commands.Find(TaskParent + "DragTask(Clone)/dragParent").GetComponentsInChildren<DragItem>();
-            var zones = Commands.Find(TaskParent + "DragTask(Clone)/dropZoneParent").GetComponentsInChildren<DropZoneItem>();
-            string ItemPath(DragItem item) => TaskParent + "DragTask(Clone)/dragParent/" + item.transform.parent.name + "/" + item.name;
-            string ZonePath(DropZoneItem zone) => TaskParent + "DragTask(Clone)/dropZoneParent/" + zone.name;
-            var wrongItem = items.First(i => i.matchId != zones[0].matchId);
-            Commands.Drag(ItemPath(wrongItem), ZonePath(zones[0]));
-            var otherItem = items.First(i => i != wrongItem);
-            var home = otherItem.transform.parent;
-            Commands.Drag(ItemPath(otherItem), ZonePath(zones[0]));
-            Assert.Same(home, otherItem.transform.parent);
-            Assert.Same(wrongItem, zones[0].childItem);
-            foreach (var zone in zones.Skip(1))
-            {
-                var match = items.FirstOrDefault(i => i.active && i.matchId == zone.matchId) ?? items.First(i => i.active);
-                Commands.Drag(TaskParent + "DragTask(Clone)/dragParent/" + match.transform.parent.name + "/" + match.name, ZonePath(zone));
-            }
+            const string Screen = TaskParent + "DragTask(Clone)/";
+            Assert.False(Shown(Screen + "endTaskButton"));
+            Commands.Drag(Screen + "dragParent/2/2. Rome " + Screen + "dropZoneParent/1. France");
+            var paris = Commands.Find(Screen + "dragParent/1/1. Paris");
+            Commands.Drag(Screen + "dragParent/1/1. Paris", Screen + "dropZoneParent/1. France");
+            Assert.Equal("1", paris.transform.parent.name);
+            Commands.Drag(Screen + "dragParent/1/1. Paris", Screen + "dropZoneParent/2. Italy");
+            Commands.Drag(Screen + "dragParent/3/3. Madrid", Screen + "dropZoneParent/3. Spain");
             Wait(1f);
-            int matched = zones.Count(z => z.childItem.matchId == z.matchId);
-            if (Shown(TaskParent + "DragTask(Clone)/endTaskButton")) Click(TaskParent + "DragTask(Clone)/endTaskButton");
-            AssertCompleted(matched * 10, 30);
+            AssertCompleted(10, 30);
         }
     }
 }

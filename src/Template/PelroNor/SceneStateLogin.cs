@@ -80,6 +80,8 @@ namespace Template.PelroNor
         public override void OnStateEnter()
         {
             stateManager.SwitchState(GameState.menu);
+            // Hides any connecting panel still open from the call that logged out.
+            ShowConnectingPanel(false);
             CheckMusic(settings.musicClipName);
             
             // Language list is re-initialised on every entry, not only the first one.
