@@ -113,6 +113,7 @@ namespace Example
                     case Slider slider: details.Add("slider " + slider.value); break;
                     case Image image when image.sprite != null: details.Add("image " + image.sprite.name); break;
                 }
+            if (EventSystem.current.currentSelectedGameObject == t.gameObject) details.Add("(selected)");
             if (details.Count > 0) sb.Append(path).Append(": ").Append(string.Join(" ", details).TrimEnd()).Append('\n');
             foreach (Transform child in t) Describe(child, path + "/" + child.name, sb);
         }

@@ -232,6 +232,9 @@ namespace Example
             loginProgress.SetActive(false);
             Button(loginPanel.gameObject, "languageButton", loginPanel.LanguageButtonClicked);
             Button(loginPanel.gameObject, "exitButton", loginPanel.ExitButtonClicked);
+            // The screen's layout, top to bottom: name, password, login, then language and exit side by side.
+            foreach (var (name, x, y) in new[] { ("playerNameInputField", 0, 300), ("playerPasswordInputField", 0, 200), ("loginButton", 0, 100), ("languageButton", -100, 0), ("exitButton", 100, 0) })
+                loginPanel.transform.Find(name).localPosition = new Vector3(x, y, 0);
             PlayerEvent(loginPanel.onLoginButtonClicked, login.loginButton);
             PlayerEvent(loginPanel.onLanguageButtonClicked, login.languageButton);
             PlayerEvent(loginPanel.onExitButtonClicked, login.exitButton);

@@ -10,7 +10,7 @@ var scene = GameScene.Build();
 Engine.realTime = true;
 scene.Start();
 Engine.Run(0.1f);
-Console.WriteLine("Ready. Commands: call <Component> <Method> [args], click <path>, type <path> <text>, drag <path> <path>, wait <seconds>, show, quit");
+Console.WriteLine("Ready. Commands: call <Component> <Method> [args], click <path>, type <path> <text>, drag <path> <path>, key <Key>[+<Key>], wait <seconds>, show, quit");
 string line;
 while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
 {
@@ -23,6 +23,7 @@ while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
             case "call": Commands.Call(scene, parts[1], parts.Length > 2 ? parts[2] : ""); break;
             case "click": Commands.Click(parts[1]); break;
             case "type": Commands.Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
+            case "key": Input.Press(parts[1].Split('+').Select(Enum.Parse<KeyCode>).ToArray()); break;
             case "drag": Commands.Drag(line.Trim()[4..].Trim()); break;
             case "wait": Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "show": Console.Write(Commands.Show()); break;

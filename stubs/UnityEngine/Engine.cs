@@ -34,12 +34,15 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine and hook: a new, empty scene.</summary>
         public static void Reset()
         {
-            foreach (var root in roots.ToList()) root.destroyed = true;
+            foreach (var root in roots.ToList())
+                foreach (var t in root.GetComponentsInChildren<Transform>(true))
+                    foreach (var o in t.gameObject.components.Append<Object>(t.gameObject)) o.destroyed = true;
             roots.Clear(); coroutines.Clear(); destroyQueue.Clear(); frameHooks.Clear(); fixedHooks.Clear();
             live.Clear(); errors.Clear();
             sceneActive = false; quitRequested = false; realTime = false;
             clock.Reset();
             Time.Reset();
+            Input.Release();
         }
 
         /// <summary>Marks a GameObject as a prefab asset: it stays out of the scene and gets no messages.</summary>
@@ -86,6 +89,7 @@ namespace UnityEngine
             foreach (var mb in Snapshot()) if (Runs(mb)) Send(mb, "Update");
             StepCoroutines();
             foreach (var mb in Snapshot()) if (Runs(mb)) Send(mb, "LateUpdate");
+            Input.Release();
             ProcessDestroyQueue();
         }
 

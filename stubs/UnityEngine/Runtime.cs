@@ -1,7 +1,8 @@
 // Stand-in for Unity's runtime services (not Unity): Time, Debug (to the console and
 // Application.logMessageReceived), Application (a real writable persistentDataPath), Resources
 // reading the project's src/Resources folder, coroutine yield types, Ping (a real ICMP ping),
-// input, screen and the inspector attributes, which do nothing here.
+// input (the keys the start presses, for one frame), screen and the inspector attributes, which do
+// nothing here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -231,11 +232,15 @@ namespace UnityEngine
 
     public enum KeyCode { None, Tab, Return, KeypadEnter, LeftShift, RightShift }
 
-    /// <summary>No keyboard here: every key is up.</summary>
+    /// <summary>The keyboard (a device): the keys the start presses go down and are held for one frame.</summary>
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        public static bool GetKey(KeyCode key) => pressed.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
+        /// <summary>Presses the keys together, such as LeftShift and Tab, for the next frame.</summary>
+        public static void Press(params KeyCode[] keys) => pressed.UnionWith(keys);
+        internal static void Release() => pressed.Clear();
     }
 
     public struct Resolution

@@ -36,6 +36,32 @@ namespace Game.Tests
             Assert.Equal("demo", Text("MainMenuPanel/userName"));
         }
 
+        static void Press(params KeyCode[] keys) { Input.Press(keys); Engine.Step(); }
+
+        [Fact]
+        public void EnterLogsInOnceBothFieldsAreFilled()
+        {
+            Start();
+            Type("LoginOnlinePanel/playerNameInputField", "demo");
+            Press(KeyCode.Return);
+            Assert.Equal(SceneStateType.login, State);
+            Type("LoginOnlinePanel/playerPasswordInputField", "demo123");
+            Press(KeyCode.Return);
+            Assert.Equal(SceneStateType.menu, State);
+        }
+
+        [Fact]
+        public void TabAndShiftTabMoveTheSelectionThroughTheLoginScreenInItsOrder()
+        {
+            Start();
+            string Selected() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
+            var seen = new List<string> { Selected() };
+            for (int i = 0; i < 4; i++) { Press(KeyCode.Tab); seen.Add(Selected()); }
+            Assert.Equal(new[] { "playerNameInputField", "playerPasswordInputField", "loginButton", "languageButton", "exitButton" }, seen);
+            Press(KeyCode.LeftShift, KeyCode.Tab);
+            Assert.Equal("languageButton", Selected());
+        }
+
         [Fact]
         public void WrongPasswordIsShownUntilAFieldIsSelectedAgain()
         {

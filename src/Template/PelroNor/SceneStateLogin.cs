@@ -205,6 +205,7 @@ namespace Template.PelroNor
             if (gameSettings.gameManagerSettings.useLoginManager)
             {
                 loginOnlinePanel.Show(true);
+                uiTabNavigator.SortSelectables();
             }
             else
                 ChangeSceneState(SceneStateType.menu);
@@ -296,6 +297,7 @@ namespace Template.PelroNor
             dataManager.settings.language = languagePanel.selectedLanguage.Key;
             
             loginOnlinePanel.Show(true);
+            uiTabNavigator.SortSelectables();
         }
         #endregion
         #region Online User Login
