@@ -70,7 +70,7 @@ namespace Example
         static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
         /// <summary>Gives every empty UI field of the component a child object holding it.</summary>
-        static T Fill<T>(T component) where T : Component
+        public static T Fill<T>(T component) where T : Component
         {
             Assets.FillDefaults(component, 0);
             foreach (var f in Assets.SerializedFields(component.GetType()))
@@ -94,10 +94,10 @@ namespace Example
             return clear;
         }
 
-        static void SetField(object target, string name, object value) =>
+        public static void SetField(object target, string name, object value) =>
             Assets.SerializedFields(target.GetType()).First(f => f.Name == name).SetValue(target, value);
 
-        static object GetField(object target, string name) =>
+        public static object GetField(object target, string name) =>
             Assets.SerializedFields(target.GetType()).First(f => f.Name == name).GetValue(target);
 
         static Button Button(GameObject parent, string name, UnityAction onClick)

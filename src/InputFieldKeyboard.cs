@@ -25,6 +25,7 @@ public class InputFieldKeyboard : MonoBehaviour
 
     public void LateUpdate()
     {
+        panelTransform.position = IsAnyInputFieldFocused() ? panelOpen.position : (Vector3)panelOriginalPosition;
     }
 
     /// <summary>

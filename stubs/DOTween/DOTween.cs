@@ -1,6 +1,6 @@
-// Stand-in for DOTween (not DOTween): tweens that move or scale a Transform over the engine's frames
-// in scaled time and then call their OnComplete; DOKill stops a target's tweens without completing
-// them. Eases other than linear are not modelled.
+// Stand-in for DOTween (not DOTween): tweens that move, scale or rotate a Transform over the
+// engine's frames in scaled time and then call their OnComplete; DOKill stops a target's tweens
+// without completing them. Eases other than linear are not modelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,10 +63,18 @@ namespace DG.Tweening
             return Tween.Start(new Tweener { target = target, duration = duration, apply = k => target.position = Vector3.Lerp(from, endValue, k) });
         }
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             var from = target.localScale;
-            return Tween.Start(new Tweener { target = target, duration = duration, apply = k => target.localScale = Vector3.Lerp(from, Vector3.one * endValue, k) });
+            return Tween.Start(new Tweener { target = target, duration = duration, apply = k => target.localScale = Vector3.Lerp(from, endValue, k) });
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            var from = target.eulerAngles;
+            return Tween.Start(new Tweener { target = target, duration = duration, apply = k => target.eulerAngles = Vector3.Lerp(from, endValue, k) });
         }
 
         public static int DOKill(this Component target, bool complete = false) => Tween.Kill(target);

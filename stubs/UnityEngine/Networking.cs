@@ -101,7 +101,8 @@ namespace UnityEngine.Video
         public ulong frameCount { get; set; } = 100;
     }
 
-    public class VideoPlayer : Behaviour
+    // A MonoBehaviour here, so that the player loop sends it Update and its frames advance.
+    public class VideoPlayer : MonoBehaviour
     {
         public delegate void EventHandler(VideoPlayer source);
         public event EventHandler loopPointReached;

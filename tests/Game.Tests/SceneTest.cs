@@ -62,6 +62,18 @@ namespace Game.Tests
             if (Shown("MentorSelectUI")) Click("MentorSelectUI/itemParent/MentorSelectItem(Clone)#" + mentor);
         }
 
+        /// <summary>A new player's way from the start to a task of a unit, its dialogue and intro closed.</summary>
+        protected void OpenTask(int unitId, int taskButton, System.Action<GameScene> configure = null)
+        {
+            Start(configure);
+            Login();
+            EnterMap();
+            Click("LevelSelectionPanel/LevelManager/Unit" + unitId + "/button");
+            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+            Click("TaskSelectionUI/taskButton" + taskButton);
+            if (Shown("IntroTaskPanel")) Click("IntroTaskPanel/closeButton");
+        }
+
         /// <summary>The errors a test provoked on purpose and has checked.</summary>
         protected void ForgetLoggedErrors() => log.RemoveAll(l => l.StartsWith("Error") || l.StartsWith("Exception"));
 

@@ -13,17 +13,6 @@ namespace Game.Tests
 
         TaskManager taskManager => scene.Get<TaskManager>();
 
-        void OpenTask(int unitId, int taskButton)
-        {
-            Start();
-            Login();
-            EnterMap();
-            Click("LevelSelectionPanel/LevelManager/Unit" + unitId + "/button");
-            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
-            Click("TaskSelectionUI/taskButton" + taskButton);
-            if (Shown("IntroTaskPanel")) Click("IntroTaskPanel/closeButton");
-        }
-
         void AnswerWith(string screen, string answerText)
         {
             var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();

@@ -564,7 +564,7 @@ namespace Template.Helpers
 
         public void AutoScrollRect(float delay, float speed, ScrollRect scrollRect, bool vertical, bool pause, bool debugOn)
         {
-            StartCoroutine(AutoScrollRectSeq(delay, speed, scrollRect, true, true, false));
+            StartCoroutine(AutoScrollRectSeq(delay, speed, scrollRect, vertical, pause, debugOn));
         }
 
         IEnumerator AutoScrollRectSeq(float delay, float speed, ScrollRect scrollRect, bool vertical, bool pause, bool debugOn)

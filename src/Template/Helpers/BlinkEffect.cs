@@ -1,20 +1,41 @@
 using System;
 using UnityEngine;
 using UnityEngine.Serialization;
+using UnityEngine.UI;
 
 namespace Template.Helpers
 {
     public class BlinkEffect : MonoBehaviour
     {
         public BlinkSettings blinkSettings = new BlinkSettings();
-        
+
+        private Graphic[] graphics;
+        private float     elapsed;
+
         private void OnEnable() {
+            graphics = GetComponents<Graphic>();
+            elapsed  = 0f;
         }
 
         private void Update() {
+            elapsed += Time.deltaTime;
+            // With loop on, the sequence starts over, start delay included, after its total duration.
+            if (blinkSettings.loop && elapsed >= blinkSettings.TotalDuration)
+                elapsed -= blinkSettings.TotalDuration;
+
+            // Each blink hides this object's graphics for the first half of its interval.
+            var blinkTime = elapsed - blinkSettings.blinkStartDelay;
+            Show(blinkTime < 0 || blinkTime >= blinkSettings.blinkTimes * blinkSettings.blinkInterDelay ||
+                 blinkTime % blinkSettings.blinkInterDelay >= blinkSettings.blinkInterDelay / 2);
         }
 
         private void OnDisable() {
+            Show(true);
+        }
+
+        private void Show(bool visible) {
+            foreach (var graphic in graphics)
+                graphic.enabled = visible;
         }
     }
 

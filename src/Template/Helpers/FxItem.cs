@@ -186,9 +186,11 @@ namespace Template.Helpers
                     switch (tweenStep.description)
                     {
                         case "rotate":
+                            uiItem.DORotate(TweenStepParametersToVector3(tweenStep.parameters), tweenStep.duration);
                             break;
 
                         case "scale":
+                            uiItem.DOScale(TweenStepParametersToVector3(tweenStep.parameters), tweenStep.duration);
                             break;
                     
                         default:

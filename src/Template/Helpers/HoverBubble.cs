@@ -32,8 +32,8 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// Turning it off does not stop it at once; the flag is ignored and it eases back toward
-        /// local origin.
+        /// Turning it off does not stop it at once; the return path runs while it is off and eases
+        /// it back toward local origin.
         /// </summary>
         public void Activate(bool enable) {
             settings.enabled = enable;
@@ -49,7 +49,7 @@ namespace Template.Helpers
         }
 
         private void Update() {
-            if (settings.enabled && settings.activeGameStates.Contains(stateManager.gameState)) {
+            if ((settings.enabled || returnToStart) && settings.activeGameStates.Contains(stateManager.gameState)) {
                 // The counter only grows while moving, so a new target is chosen once the cooldown
                 // has elapsed.
                 if (coolDownCounter < nextCooldown) {

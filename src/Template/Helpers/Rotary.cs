@@ -64,7 +64,7 @@ namespace Template.Helpers
             }
         }
         
-        public class Factory : PlaceholderFactory<HoverBubble>
+        public class Factory : PlaceholderFactory<Rotary>
         {
         }
 

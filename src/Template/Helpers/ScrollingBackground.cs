@@ -60,25 +60,25 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// For left/right scrolling this steps both x and y by the sprite size, while up/down keeps
-        /// both; the new row sits one sprite width away from the last row.
+        /// Steps back from the last row along the scroll axis only, by the sprite's size on that
+        /// axis, so the new row sits right behind the last row.
         /// </summary>
         private Vector2 ReturnSpawnPosition(Transform lastRow, SpriteRenderer spriteRenderer, Direction direction) {
             return new Vector2(direction == Direction.up || direction == Direction.down
                                    ? lastRow.localPosition.x
-                                   : lastRow.localPosition.x + spriteRenderer.sprite.bounds.size.x,
+                                   : lastRow.localPosition.x - direction.ToVector2().x * spriteRenderer.sprite.bounds.size.x,
                                direction == Direction.left || direction == Direction.right
-                                   ? lastRow.localPosition.y + spriteRenderer.sprite.bounds.size.y
-                                   : lastRow.localPosition.y);
+                                   ? lastRow.localPosition.y
+                                   : lastRow.localPosition.y - direction.ToVector2().y * spriteRenderer.sprite.bounds.size.y);
         }
         
         private Vector2 ReturnSpawnPosition(Transform lastRow, Image image, Direction direction) {
             return new Vector2(direction == Direction.up || direction == Direction.down
                                    ? lastRow.localPosition.x
-                                   : lastRow.localPosition.x + image.sprite.bounds.size.x,
+                                   : lastRow.localPosition.x - direction.ToVector2().x * image.sprite.bounds.size.x,
                                direction == Direction.left || direction == Direction.right
-                                   ? lastRow.localPosition.y + image.sprite.bounds.size.y
-                                   : lastRow.localPosition.y);
+                                   ? lastRow.localPosition.y
+                                   : lastRow.localPosition.y - direction.ToVector2().y * image.sprite.bounds.size.y);
         }
 
         /// <summary>
@@ -93,9 +93,9 @@ namespace Template.Helpers
                 case Direction.left:
                     return rows.MaxBy(row => row.transform.position.x);
                 case Direction.down:
-                    return rows.MinBy(row => row.transform.position.y);
-                case Direction.up:
                     return rows.MaxBy(row => row.transform.position.y);
+                case Direction.up:
+                    return rows.MinBy(row => row.transform.position.y);
                 default: return null;
             }
         }

@@ -51,6 +51,7 @@ namespace Template.PelroNor
             Container.Bind<Localization.Settings>().FromInstance(helpersSettings.localizationSettings);
             Container.Bind<MenuManager.Settings>().FromInstance(helpersSettings.menuSettings);
             Container.Bind<UISelectorInstaller.Settings>().FromInstance(helpersSettings.uISelectorSettings);
+            Container.Bind<GameInfo.Settings>().FromInstance(helpersSettings.gameInfoSettings);
 
             Container.Bind<FxManager.Settings>().FromInstance(helpersSettings.fxManagerSettings);
             Container.Bind<PopUpManager.Settings>().FromInstance(helpersSettings.popupManagerSettings);

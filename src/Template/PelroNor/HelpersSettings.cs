@@ -23,6 +23,7 @@ namespace Template.PelroNor
         public LoginOnlinePanel.Settings loginOnlinePanelSettings;
         public AvatarPanel.Settings avatarPanelSettings;
         public UISelectorInstaller.Settings uISelectorSettings;
+        public GameInfo.Settings gameInfoSettings;
 
         public FxManager.Settings fxManagerSettings;
         public PopUpManager.Settings popupManagerSettings;

@@ -46,7 +46,9 @@ namespace Template.PelroNor
 
             if (stateManager.InGame() && timer.running)
             {
-
+                // The timer's remaining whole seconds, as its own text counts them down.
+                remainingTime = timer.ReturnTimer();
+                timerValue.text = remainingTime.ToString();
             }
         }
     }
