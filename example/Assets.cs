@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using UnityEngine;
@@ -32,27 +31,14 @@ namespace Example
             return asset;
         }
 
-        /// <summary>The fields Unity serializes: public or [SerializeField], the base classes' too, up to the engine's own types.</summary>
-        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
-        {
-            for (var t = type; t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        yield return f;
-        }
-
         static bool IsSerializableClass(Type t) =>
             t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
             && !(t.Namespace ?? "").StartsWith("System") && !typeof(Delegate).IsAssignableFrom(t);
 
-        internal static object Create(Type t) =>
-            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-
         internal static void FillDefaults(object obj, int depth)
         {
             if (obj == null || depth > 10) return;
-            foreach (var f in SerializedFields(obj.GetType()))
+            foreach (var f in Engine.SerializedFields(obj.GetType()))
             {
                 var value = f.GetValue(obj);
                 var t = f.FieldType;
@@ -61,7 +47,7 @@ namespace Example
                     if (t == typeof(string)) value = "";
                     else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
                     else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
-                    else if (IsSerializableClass(t) || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)) value = Create(t);
+                    else if (IsSerializableClass(t) || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)) value = Engine.CreateSerializable(t);
                     if (value != null) f.SetValue(obj, value);
                 }
                 if (value is IList list && !(value is Array a && a.GetType().GetElementType().IsPrimitive))
@@ -75,17 +61,14 @@ namespace Example
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var contract = base.CreateObjectContract(objectType);
-                if (objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
-                    contract.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
-                else if (contract.DefaultCreator == null)
-                    contract.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                contract.DefaultCreator = () => Engine.CreateSerializable(objectType);
                 contract.OverrideCreator = null;
                 contract.CreatorParameters.Clear();
                 return contract;
             }
 
             protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
-                SerializedFields(objectType).Cast<MemberInfo>().ToList();
+                Engine.SerializedFields(objectType).Cast<MemberInfo>().ToList();
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {

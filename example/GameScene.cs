@@ -37,6 +37,9 @@ namespace Example
         public static GameScene Build()
         {
             Engine.Reset();
+            // The project's player settings.
+            Application.productName = "PelroNor";
+            Application.version = "1.0";
             var scene = new GameScene();
             scene.BuildPrefabs();
             GameObject Prefab(string name) => scene.prefabs.TryGetValue(name, out var p) ? p : null;
@@ -73,7 +76,7 @@ namespace Example
         public static T Fill<T>(T component) where T : Component
         {
             Assets.FillDefaults(component, 0);
-            foreach (var f in Assets.SerializedFields(component.GetType()))
+            foreach (var f in Engine.SerializedFields(component.GetType()))
             {
                 var t = f.FieldType;
                 if (f.GetValue(component) is Object existing && existing != null) continue;
@@ -95,10 +98,10 @@ namespace Example
         }
 
         public static void SetField(object target, string name, object value) =>
-            Assets.SerializedFields(target.GetType()).First(f => f.Name == name).SetValue(target, value);
+            Engine.SerializedFields(target.GetType()).First(f => f.Name == name).SetValue(target, value);
 
         public static object GetField(object target, string name) =>
-            Assets.SerializedFields(target.GetType()).First(f => f.Name == name).GetValue(target);
+            Engine.SerializedFields(target.GetType()).First(f => f.Name == name).GetValue(target);
 
         static Button Button(GameObject parent, string name, UnityAction onClick)
         {

@@ -17,7 +17,6 @@ namespace DG.Tweening
     public class Tween : ABSSequentiable
     {
         static readonly List<Tween> running = new List<Tween>();
-        static bool hooked;
         internal object target;
         internal float duration, elapsed;
         internal Action<float> apply;
@@ -26,7 +25,6 @@ namespace DG.Tweening
 
         internal static T Start<T>(T tween) where T : Tween
         {
-            if (!hooked) { Engine.frameHooks.Add(StepAll); hooked = true; }
             if (!Engine.frameHooks.Contains(StepAll)) Engine.frameHooks.Add(StepAll);
             running.Add(tween);
             return tween;

@@ -20,14 +20,11 @@ namespace GameServerStandIn
         readonly object gate = new object();
         Task loop;
 
-        public int Port { get; }
-
         /// <param name="port">The loopback port to listen on.</param>
         /// <param name="usersFile">The users' credentials and details (a JSON array).</param>
         /// <param name="storeFile">Where the users' data is kept between runs; null keeps it in memory only.</param>
         public GameServer(int port, string usersFile, string storeFile = null)
         {
-            Port = port;
             users = JsonNode.Parse(File.ReadAllText(usersFile)).AsArray().Select(u => u.AsObject()).ToDictionary(u => (string)u["username"]);
             this.storeFile = storeFile;
             store = storeFile != null && File.Exists(storeFile) ? JsonNode.Parse(File.ReadAllText(storeFile)).AsObject() : new JsonObject();
@@ -180,7 +177,7 @@ namespace GameServerStandIn
                 .Select(row => new JsonObject
                 {
                     ["username"] = (string)users[row.user]["firstName"],
-                    ["finalScore"] = Math.Max((int?)row.data["finalScore"] ?? 0, (int?)row.data["score"] ?? 0),
+                    ["finalScore"] = (int?)row.data["finalScore"] ?? 0,
                     ["avatarId"] = (int?)row.data["avatarId"] ?? -1
                 })
                 .OrderByDescending(row => (int)row["finalScore"]);

@@ -31,6 +31,20 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> live = new List<MonoBehaviour>();
         static readonly Dictionary<Type, int> executionOrders = new Dictionary<Type, int>();
 
+        /// <summary>The fields Unity serializes in a script or a serializable class: public or [SerializeField], the base classes' too, up to the engine's own types.</summary>
+        public static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (var t = type; t != null && t != typeof(object) && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        yield return f;
+        }
+
+        /// <summary>A serializable class made as Unity's serializer makes it: by its parameterless constructor, or without running one.</summary>
+        public static object CreateSerializable(Type type) =>
+            type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+
         /// <summary>Forgets every object, coroutine and hook: a new, empty scene.</summary>
         public static void Reset()
         {

@@ -50,7 +50,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() => Call();
     }
 
@@ -58,7 +57,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0) => Call(arg0);
     }
 
@@ -66,7 +64,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => Call(arg0, arg1);
     }
 }
@@ -90,14 +87,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get; internal set; }
         public GameObject[] GetRootGameObjects() => Engine.roots.Where(r => !r.destroyed).ToArray();
     }
 
     /// <summary>One scene, built in code: loading another scene is not possible here and only logged.</summary>
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { name = "Main", isLoaded = Engine.sceneActive };
+        public static Scene GetActiveScene() => new Scene { name = "Main" };
         public static void LoadScene(string sceneName) => Debug.LogWarning("LoadScene: no scene named " + sceneName + " here");
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {

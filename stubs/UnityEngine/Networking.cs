@@ -112,7 +112,6 @@ namespace UnityEngine.Video
         public VideoClip clip;
         public string url;
         public RenderTexture targetTexture;
-        public bool isLooping;
         public long frame { get; set; }
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
@@ -137,7 +136,8 @@ namespace UnityEngine.Video
             frame++;
             if ((ulong)frame < frameCount) return;
             loopPointReached?.Invoke(this);
-            if (isLooping) frame = 0; else { isPlaying = false; frame = (long)frameCount; }
+            isPlaying = false;
+            frame = (long)frameCount;
         }
     }
 }

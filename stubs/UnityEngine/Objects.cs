@@ -143,12 +143,6 @@ namespace UnityEngine
             found.AddRange(t.gameObject.components.OfType<T>());
             foreach (var child in t.children) Collect(child, includeInactive, found);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponent<T>() is T found && found != null) return found;
-            return default;
-        }
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
@@ -345,10 +339,7 @@ namespace UnityEngine
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (var t = type; t != null && t != typeof(object) && t.Assembly != typeof(Cloner).Assembly; t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        yield return f;
+            foreach (var f in Engine.SerializedFields(type)) yield return f;
             // Unity's own components keep their state in fields of the stand-in assembly.
             for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
                 if (t.Assembly == typeof(Cloner).Assembly)
@@ -389,15 +380,12 @@ namespace UnityEngine
             var type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || type.IsValueType) return value;
             if (!type.IsDefined(typeof(SerializableAttribute), false) || (type.Namespace ?? "").StartsWith("System")) return Skip;
-            var clone = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
-            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                    {
-                        var v = CopyValue(f.GetValue(value), map);
-                        if (v != Skip) f.SetValue(clone, v);
-                    }
+            var clone = Engine.CreateSerializable(type);
+            foreach (var f in Engine.SerializedFields(type))
+            {
+                var v = CopyValue(f.GetValue(value), map);
+                if (v != Skip) f.SetValue(clone, v);
+            }
             return clone;
         }
     }

@@ -16,19 +16,17 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             frameCount++;
         }
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void Reset() { time = deltaTime = unscaledTime = 0; timeScale = 1; frameCount = 0; }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -55,7 +53,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static event Action quitting;
         internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
         static string dataPath;
@@ -69,19 +66,16 @@ namespace UnityEngine
             }
             set => dataPath = value;
         }
-        public static string productName { get; set; } = "PelroNor";
-        public static string version { get; set; } = "1.0";
+        /// <summary>The project's settings: the start sets them.</summary>
+        public static string productName { get; set; }
+        public static string version { get; set; }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         /// <summary>The device's network: a desktop on a LAN unless a test says otherwise.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool CanStreamedLevelBeLoaded(string levelName) => false;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit()
-        {
-            Engine.quitRequested = true;
-            quitting?.Invoke();
-        }
+        public static void Quit() => Engine.quitRequested = true;
     }
 
     public class YieldInstruction { }

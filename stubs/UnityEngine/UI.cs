@@ -156,13 +156,11 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue, maxValue = 1f;
-        public bool wholeNumbers;
         [SerializeField] float sliderValue;
         public float value { get => sliderValue; set => Set(value, true); }
         void Set(float input, bool sendCallback)
         {
             input = Mathf.Clamp(input, minValue, maxValue);
-            if (wholeNumbers) input = Mathf.Round(input);
             if (sliderValue == input) return;
             sliderValue = input;
             if (sendCallback) onValueChanged.Invoke(input);

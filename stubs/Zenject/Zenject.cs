@@ -19,7 +19,6 @@ namespace Zenject
     public interface IInitializable { void Initialize(); }
     public interface ITickable { void Tick(); }
     public interface IFixedTickable { void FixedTick(); }
-    public interface IFactory<out T> { T Create(); }
 
     public class ZenjectException : Exception
     {
@@ -83,12 +82,6 @@ namespace Zenject
         public object Resolve(Type type)
         {
             if (type == typeof(DiContainer)) return this;
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var item in ResolveAll(type.GetGenericArguments()[0])) list.Add(item);
-                return list;
-            }
             if (bindings.TryGetValue(type, out var providers))
             {
                 if (providers.Count > 1) throw new ZenjectException("Found multiple matches when only one was expected for type '" + type.Name + "'");
@@ -161,7 +154,7 @@ namespace Zenject
             p.hasInstance = true;
         }
 
-        /// <summary>Fills an object's [Inject] fields and properties, then calls its [Inject] methods, base classes first.</summary>
+        /// <summary>Fills an object's [Inject] fields, then calls its [Inject] methods, base classes first.</summary>
         public void Inject(object obj)
         {
             if (obj == null || !injected.Add(obj)) return;
@@ -172,8 +165,6 @@ namespace Zenject
             {
                 foreach (var f in t.GetFields(flags).Where(f => f.IsDefined(typeof(InjectAttribute))))
                     f.SetValue(obj, Resolve(f.FieldType));
-                foreach (var pr in t.GetProperties(flags).Where(pr => pr.IsDefined(typeof(InjectAttribute))))
-                    pr.SetValue(obj, Resolve(pr.PropertyType));
             }
             foreach (var t in hierarchy)
                 foreach (var m in t.GetMethods(flags).Where(m => m.IsDefined(typeof(InjectAttribute))))
@@ -228,16 +219,14 @@ namespace Zenject
 
     internal interface IPlaceholderFactory { void Setup(DiContainer container, UnityEngine.Object prefab); }
 
-    public abstract class PlaceholderFactoryBase<TValue> : IFactory<TValue> { public abstract TValue Create(); }
-
     /// <summary>Create() instantiates the bound prefab, injects its hierarchy before Awake and returns its component.</summary>
-    public class PlaceholderFactory<TValue> : PlaceholderFactoryBase<TValue>, IPlaceholderFactory
+    public class PlaceholderFactory<TValue> : IPlaceholderFactory
     {
         DiContainer container;
         UnityEngine.Object prefab;
         void IPlaceholderFactory.Setup(DiContainer c, UnityEngine.Object p) { container = c; prefab = p; }
 
-        public override TValue Create()
+        public TValue Create()
         {
             var source = prefab as GameObject ?? (prefab as Component)?.gameObject;
             if (source == null) throw new ZenjectException("No prefab bound for the factory of '" + typeof(TValue).Name + "'");
@@ -268,9 +257,7 @@ namespace Zenject
     /// <summary>A scene component that binds the listed components in the scene's container, as in the inspector.</summary>
     public class ZenjectBinding : MonoBehaviour
     {
-        public enum BindTypes { Self, AllInterfaces, AllInterfacesAndSelf }
         public Component[] Components = new Component[0];
-        public BindTypes BindType = BindTypes.Self;
     }
 
     public abstract class Context : MonoBehaviour
@@ -337,13 +324,7 @@ namespace Zenject
                 .SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).ToList();
             foreach (var binding in sceneBehaviours.OfType<ZenjectBinding>())
                 foreach (var c in binding.Components)
-                {
-                    var types = new List<Type>();
-                    if (binding.BindType != ZenjectBinding.BindTypes.AllInterfaces) types.Add(c.GetType());
-                    if (binding.BindType != ZenjectBinding.BindTypes.Self) types.AddRange(c.GetType().GetInterfaces());
-                    foreach (var t in types)
-                        typeof(DiContainer).GetMethod(nameof(DiContainer.BindInstance)).MakeGenericMethod(t).Invoke(Container, new object[] { c });
-                }
+                    typeof(DiContainer).GetMethod(nameof(DiContainer.BindInstance)).MakeGenericMethod(c.GetType()).Invoke(Container, new object[] { c });
             foreach (var mb in sceneBehaviours) Container.Inject(mb);
             ResolveRoots();
         }

@@ -11,12 +11,6 @@ namespace Game.Tests
     /// <summary>The level map, the task list and the play HUD with its timer.</summary>
     public class MapTests : SceneTest
     {
-        void OpenUnit(int unitId)
-        {
-            Click("LevelSelectionPanel/LevelManager/Unit" + unitId + "/button");
-            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
-        }
-
         [Fact]
         public void TheMapShowsUnitsLockedOrOpenAsTheProgressSays()
         {
@@ -47,11 +41,7 @@ namespace Game.Tests
         [Fact]
         public void ChoosingATaskEntersPlayWithTheHudAndTheTimerRunning()
         {
-            Start();
-            Login();
-            EnterMap();
-            OpenUnit(101);
-            Click("TaskSelectionUI/taskButton0");
+            OpenTask(101, 0);
             Assert.Equal(SceneStateType.play, State);
             Assert.Equal("Level 1", Text("PlayManager/playPanel/LevelGUI/levelTxt"));
             Assert.Equal("Task 1", Text("PlayManager/playPanel/LevelGUI/taskTxt"));
@@ -81,11 +71,7 @@ namespace Game.Tests
         [Fact]
         public void ATaskWhoseTimeRunsOutEndsIncomplete()
         {
-            Start();
-            Login();
-            EnterMap();
-            OpenUnit(101);
-            Click("TaskSelectionUI/taskButton0");
+            OpenTask(101, 0);
             Wait(62f);
             Assert.True(Shown("TaskManager/timeUpPanel"));
             Click("TaskManager/timeUpPanel/okButton");

@@ -114,11 +114,8 @@ namespace Game.Tests
             WaitFor(() => !Shown("ConnectingPanel"));
             Click("DialogueUI/nextButton");
             Click("TaskSelectionUI/taskButton2");
-            var screen = "PlayManager/playPanel/taskParent/DecisionTreeTask(Clone)/";
-            var toggles = Commands.Find(screen + "answerParent").GetComponentsInChildren<AnswerToggle>();
-            Click(screen + "answerParent/DecisionTreeToggle(Clone)#" + (System.Array.FindIndex(toggles, t => t.buttonTxt.text == "Say it does not exist") + 1));
-            Click(screen + "continueButton");
-            Click(screen + "endTaskButton");
+            AnswerWith("DecisionTreeTask(Clone)", "Say it does not exist");
+            Click(TaskParent + "DecisionTreeTask(Clone)/endTaskButton");
             WaitFor(() => Text("SavePanel/messageTxt") == "Progress saved");
             Click("SavePanel/continueButton");
             WaitFor(() => !Shown("ConnectingPanel") && Shown("TaskSelectionUI"));

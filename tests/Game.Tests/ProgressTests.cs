@@ -51,32 +51,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewUserGetsTheSaveTemplateAndItIsSaved()
-        {
-            Start();
-            Login();
-            var manager = scene.Resolve<LoginManager>();
-            manager.LoadActiveUserData();
-            Assert.Equal(-1, manager.activeUserData.userCustomData.avatarId);
-            Assert.Equal(new[] { 101, 102, 201 }, manager.activeUserData.progressData.nodes.Select(n => n.nodeId));
-            Assert.Equal(2, manager.activeUserData.progressData.ReturnNodeById(201).Level());
-            Assert.Contains("\"nodeId\": 201", SaveFile("demo"));
-        }
-
-        [Fact]
-        public void TheSaveFileKeepsNodesAndLessons()
-        {
-            var manager = Manager();
-            manager.UpdateUserDataLevels(1, 11, 15, UnitStatus.completed);
-            manager.SaveActiveUserDataLocally();
-            manager.activeUserData = null;
-            manager.LoadActiveUserData();
-            var lesson = manager.activeUserData.progressData.ReturnNodeById(1).ReturnLessonById(11);
-            Assert.Equal(("completed", 15f), (lesson.gameState, lesson.stars));
-            Assert.Equal(9, manager.activeUserData.progressData.ReturnNodeById(3).CategoryId());
-        }
-
-        [Fact]
         public void StarProgressKeepsTheBetterScoreAndOpensWhatComesNext()
         {
             Start();

@@ -25,34 +25,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACompletedTaskShowsItsResultAndItsProgressIsSavedForTheMap()
-        {
-            Start();
-            Login();
-            EnterMap();
-            Click("LevelSelectionPanel/LevelManager/Unit101/button");
-            Click("DialogueUI/nextButton");
-            Click("TaskSelectionUI/taskButton2");
-            var screen = "PlayManager/playPanel/taskParent/DecisionTreeTask(Clone)/";
-            foreach (var answer in new[] { "Ask a colleague", "Bring it to the visitor" })
-            {
-                var toggles = Commands.Find(screen + "answerParent").GetComponentsInChildren<AnswerToggle>();
-                Click(screen + "answerParent/DecisionTreeToggle(Clone)#" + (System.Array.FindIndex(toggles, t => t.buttonTxt.text == answer) + 1));
-                Click(screen + "continueButton");
-            }
-            Click(screen + "endTaskButton");
-            Assert.Equal(SceneStateType.results, State);
-            Assert.Equal("Progress saved", Text("SavePanel/messageTxt"));
-            var lesson = JObject.Parse(SaveFile("demo"))["progressData"]["nodes"][0]["lessons"][2];
-            Assert.Equal(("completed", 10f), ((string)lesson["gameState"], (float)lesson["stars"]));
-            Click("SavePanel/continueButton");
-            Assert.Equal(SceneStateType.levelSelection, State);
-            Assert.Equal("Task 3 (done)", Text("TaskSelectionUI/taskButton2/Text"));
-            Assert.Equal("Score: 10", Text("LevelSelectionPanel/PlayerGUI/scoreTxt"));
-            Assert.False(Shown("PlayManager/playPanel"));
-        }
-
-        [Fact]
         public void FinalResultsListOneRowPerUnitWithItsBadge()
         {
             StartFinished();

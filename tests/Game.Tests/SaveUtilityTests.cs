@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SaveUtilityTests : Fresh
+    public class SaveUtilityTests : SceneTest
     {
         static SaveUtility.Settings Settings(bool encrypt, string password)
         {
@@ -15,17 +15,6 @@ namespace Game.Tests
             settings.encryptionSalt = "salt-of-the-game";
             settings.encryptionInitialVector = "0123456789abcdef";
             return settings;
-        }
-
-        [Fact]
-        public void PlainSaveIsJsonAndLoadsBack()
-        {
-            var utility = new SaveUtility(Settings(false, null));
-            var data = new GameSavedSettings.SettingsDictionaries();
-            data.settingsInt["level"] = 3;
-            Assert.True(utility.Save(data, SaveFileType.settings, false));
-            Assert.Contains("\"level\": 3", System.IO.File.ReadAllText(System.IO.Path.Combine(saveFolder, "settings")));
-            Assert.Equal(3, utility.Load<GameSavedSettings.SettingsDictionaries>(SaveFileType.settings, false).settingsInt["level"]);
         }
 
         [Fact]

@@ -4,6 +4,8 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Game.Tests
 {
     /// <summary>
@@ -62,16 +64,33 @@ namespace Game.Tests
             if (Shown("MentorSelectUI")) Click("MentorSelectUI/itemParent/MentorSelectItem(Clone)#" + mentor);
         }
 
+        /// <summary>A unit opened from the map, its dialogue read: its task list shows.</summary>
+        protected static void OpenUnit(int unitId)
+        {
+            Click("LevelSelectionPanel/LevelManager/Unit" + unitId + "/button");
+            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+        }
+
         /// <summary>A new player's way from the start to a task of a unit, its dialogue and intro closed.</summary>
         protected void OpenTask(int unitId, int taskButton, System.Action<GameScene> configure = null)
         {
             Start(configure);
             Login();
             EnterMap();
-            Click("LevelSelectionPanel/LevelManager/Unit" + unitId + "/button");
-            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
+            OpenUnit(unitId);
             Click("TaskSelectionUI/taskButton" + taskButton);
             if (Shown("IntroTaskPanel")) Click("IntroTaskPanel/closeButton");
+        }
+
+        protected const string TaskParent = "PlayManager/playPanel/taskParent/";
+
+        /// <summary>The answer with this text picked on a task screen, then continue, and the next question's delay.</summary>
+        protected static void AnswerWith(string screen, string answerText)
+        {
+            var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
+            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#" + (System.Array.FindIndex(toggles, t => t.buttonTxt.text == answerText) + 1));
+            Click(TaskParent + screen + "/continueButton");
+            Wait(1f);
         }
 
         /// <summary>The errors a test provoked on purpose and has checked.</summary>

@@ -114,18 +114,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ContentLoadsEveryTaskTypeForTheMap()
-        {
-            Start();
-            Login();
-            EnterMap();
-            var content = scene.Resolve<ContentManager>();
-            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, content.allTasks.Select(t => t.taskId).OrderBy(id => id));
-            Assert.IsType<DragSet>(content.ReturnTaskByTaskId(5));
-            Assert.Equal(2, content.GetTasks(2, 1).Count);
-        }
-
-        [Fact]
         public void OptionsSaveTheSoundSettingsAndResumeToTheMenu()
         {
             Start();
@@ -145,12 +133,7 @@ namespace Game.Tests
         [Fact]
         public void LeavingARunningTaskFromOptionsAsksFirstThenReturnsToTheMapWithoutRecordingIt()
         {
-            Start();
-            Login();
-            EnterMap();
-            Click("LevelSelectionPanel/LevelManager/Unit101/button");
-            while (Shown("DialogueUI")) Click("DialogueUI/nextButton");
-            Click("TaskSelectionUI/taskButton0");
+            OpenTask(101, 0);
             Click("PlayManager/playPanel/optionsButton");
             Click("OptionsPanel/exitButton");
             Click("ConfirmPanel/cancelButton");

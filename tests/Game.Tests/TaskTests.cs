@@ -1,4 +1,5 @@
 using Example;
+using Newtonsoft.Json.Linq;
 using Template.PelroNor;
 using TMPro;
 using UnityEngine;
@@ -9,18 +10,7 @@ namespace Game.Tests
     /// <summary>Each task type played from the map, scored by its screen's own rule, ending in the results.</summary>
     public class TaskTests : SceneTest
     {
-        const string TaskParent = "PlayManager/playPanel/taskParent/";
-
         TaskManager taskManager => scene.Get<TaskManager>();
-
-        void AnswerWith(string screen, string answerText)
-        {
-            var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
-            var index = System.Array.FindIndex(toggles, t => t.buttonTxt.text == answerText) + 1;
-            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#" + index);
-            Click(TaskParent + screen + "/continueButton");
-            Wait(1f);
-        }
 
         void AssertCompleted(int earned, int total)
         {
@@ -60,7 +50,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DecisionTreeFollowsEachAnswersTargetAndScoresTheLastAnswer()
+        public void DecisionTreeFollowsEachAnswersTargetScoresTheLastAnswerAndSavesItForTheMap()
         {
             OpenTask(101, 2);
             AnswerWith("DecisionTreeTask(Clone)", "Ask a colleague");
@@ -69,6 +59,14 @@ namespace Game.Tests
             Assert.Equal("The visitor waits in vain.", Text(TaskParent + "DecisionTreeTask(Clone)/questionTxt"));
             Click(TaskParent + "DecisionTreeTask(Clone)/endTaskButton");
             AssertCompleted(2, 10);
+            Assert.Equal("Progress saved", Text("SavePanel/messageTxt"));
+            var lesson = JObject.Parse(SaveFile("demo"))["progressData"]["nodes"][0]["lessons"][2];
+            Assert.Equal(("completed", 2f), ((string)lesson["gameState"], (float)lesson["stars"]));
+            Click("SavePanel/continueButton");
+            Assert.Equal(SceneStateType.levelSelection, State);
+            Assert.Equal("Task 3 (done)", Text("TaskSelectionUI/taskButton2/Text"));
+            Assert.Equal("Score: 2", Text("LevelSelectionPanel/PlayerGUI/scoreTxt"));
+            Assert.False(Shown("PlayManager/playPanel"));
         }
 
         [Fact]

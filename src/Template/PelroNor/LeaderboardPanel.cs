@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using Template.Helpers;
 using UnityEngine;
-using UnityEngine.Events;
 using Zenject;
 
 namespace Template.PelroNor
 {
-    /// <summary>The leaderboard: one LeaderboardItem per user. Closing it raises onClosed.</summary>
+    /// <summary>The leaderboard: one LeaderboardItem per user.</summary>
     public class LeaderboardPanel : MonoBehaviour
     {
         [Serializable]
@@ -19,7 +18,6 @@ namespace Template.PelroNor
         public Settings settings = new Settings();
         public Transform itemParent;
         public List<LeaderboardItem> items = new List<LeaderboardItem>();
-        public UnityEvent onClosed;
 
         private LeaderboardItem.Factory itemFactory;
         private AvatarManager avatarManager;
@@ -57,7 +55,6 @@ namespace Template.PelroNor
         public void CloseButtonClicked()
         {
             ShowPanel(false);
-            onClosed?.Invoke();
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Template.PelroNor
         {
             base.PlayerEvent(description, values);
 
-            if (description == settings.continueButton || description == "ReturnToLevelSelect")
+            if (description == settings.continueButton)
                 ChangeSceneState(SceneStateType.levelSelection);
             else if (description == retryCallButtonEvent)
                 currentCallAction?.Invoke();

@@ -23,7 +23,6 @@ namespace Template.PelroNor
         public Settings settings = new Settings();
         public Button button;
         public TextMeshProUGUI statusTxt;
-        public string unitStatus;
 
         private SceneStateManager sceneStateManager;
 
@@ -35,7 +34,6 @@ namespace Template.PelroNor
 
         public void UpdateStatus(string nodeState)
         {
-            unitStatus = nodeState;
             button.interactable = nodeState != UnitStatus.locked.ToString();
             if (statusTxt != null)
                 statusTxt.text = nodeState;
