@@ -167,10 +167,14 @@ namespace Example
             Fill(memory);
             memory.endTaskButton.onClick.AddListener(memory.EndTaskButtonClicked);
             memory.endTaskButton.gameObject.SetActive(false);
+            Object.Destroy(memory.continueButton.gameObject);
+            memory.continueButton = null;
 
             var drag = Fill(NewPrefab("DragTask").AddComponent<TaskDragUI>());
             drag.endTaskButton.onClick.AddListener(drag.EndTaskButtonClicked);
             drag.endTaskButton.gameObject.SetActive(false);
+            Object.Destroy(drag.continueButton.gameObject);
+            drag.continueButton = null;
             var dragItem = NewPrefab("DragItem");
             dragItem.AddComponent<CanvasGroup>();
             Fill(dragItem.AddComponent<DragItem>()).canvasGroup = dragItem.GetComponent<CanvasGroup>();

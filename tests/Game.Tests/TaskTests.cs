@@ -73,6 +73,7 @@ namespace Game.Tests
         public void MemoryClosesAWrongPairAndCompletesWhenEveryPairMatches()
         {
             OpenTask(102, 0);
+            Assert.Null(Commands.Find(TaskParent + "MemoryTask(Clone)").transform.Find("continueButton"));
             var buttons = Commands.Find(TaskParent + "MemoryTask(Clone)/answerParent").GetComponentsInChildren<MemoryButton>();
             string Path(MemoryButton b) => TaskParent + "MemoryTask(Clone)/answerParent/" + b.name + "/button";
             var first = buttons[0];
@@ -100,6 +101,7 @@ namespace Game.Tests
             OpenTask(102, 1);
             const string Screen = TaskParent + "DragTask(Clone)/";
             Assert.False(Shown(Screen + "endTaskButton"));
+            Assert.Null(Commands.Find(TaskParent + "DragTask(Clone)").transform.Find("continueButton"));
             Commands.Drag(Screen + "dragParent/2/2. Rome " + Screen + "dropZoneParent/1. France");
             var paris = Commands.Find(Screen + "dragParent/1/1. Paris");
             Commands.Drag(Screen + "dragParent/1/1. Paris", Screen + "dropZoneParent/1. France");
