@@ -216,7 +216,6 @@ namespace Example
             Scene<AnimHelper>("AnimHelper", true);
             Scene<UITabNavigator>("UITabNavigator", true).keyCodes = new[] { KeyCode.Tab };
             var timer = Scene<Timer>("Timer", true);
-            timer.miliseconds = true;
             var timeUp = NewPrefab("TimeUp").AddComponent<AudioSource>();
             timeUp.clip = Resources.Load<AudioClip>("Game/Sounds/wrong");
             timer.timeUpPrefab = timeUp.gameObject;

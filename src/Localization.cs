@@ -130,11 +130,11 @@ public class Localization : MonoBehaviour {
 
     public void SelectLocale(string language) {
         selectedLanguage = language;
-        // This throws KeyNotFoundException if the default language was not loaded, so the default
-        // must always be present.
-        defaultLocale = localeDictionaries[dataManager.defaultLanguage];
+        // A default language that was not loaded leaves both tables null, so CheckLocale can retry
+        // from the single file.
+        defaultLocale = localeDictionaries != null && localeDictionaries.ContainsKey(dataManager.defaultLanguage) ? localeDictionaries[dataManager.defaultLanguage] : null;
         // An unknown language falls back to the default table instead of failing.
-        currentLocale = localeDictionaries.ContainsKey(selectedLanguage) ? localeDictionaries[selectedLanguage] : defaultLocale;
+        currentLocale = localeDictionaries != null && localeDictionaries.ContainsKey(selectedLanguage) ? localeDictionaries[selectedLanguage] : defaultLocale;
     }
 
     /// <summary>

@@ -103,7 +103,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    /// <summary>An ICMP echo to an address, done only when a reply came.</summary>
+    /// <summary>An ICMP echo to an address: done when it ends, its time -1 when no reply came.</summary>
     public sealed class Ping
     {
         readonly Task<long> reply;
@@ -120,7 +120,8 @@ namespace UnityEngine
                 catch (Exception) { return -1L; }
             });
         }
-        public bool isDone => reply.IsCompleted && reply.Result >= 0;
+        public bool isDone => reply.IsCompleted;
+        public int time => reply.IsCompleted ? (int)reply.Result : -1;
     }
 
     public class TextAsset : Object

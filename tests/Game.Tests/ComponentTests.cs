@@ -104,7 +104,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnFxItemPlaysTheScaleAndRotateStepsItsManagerParses()
+        public void AnFxItemPlaysTheFirstStepOfEachSetOnceAndReadsInlineNumbersInAnyCulture()
         {
             Start();
             var manager = Add<FxManager>();
@@ -113,13 +113,43 @@ namespace Game.Tests
                 sizeModifier = 1f, newTweenStartString = "new", newTweenSetSeparator = '_',
                 defaultItemContent = { particlePrefab = Engine.MakePrefab(new GameObject("Sparkle")) },
                 defaultItemTimerSettings = { totalDuration = 5f },
-                fxSets = { new FxItem.Settings { description = "cheer", textTweenSets = { "new_scale_0.5_2_2_2" }, imageTweenSets = { "new_rotate_0.5_0_0_90" } } }
+                tweenSets =
+                {
+                    new TweenSet("grow", new List<TweenStep> { new TweenStep("scale", 0.5f, new[] { 2f, 2f, 2f }) }),
+                    new TweenSet("turn", new List<TweenStep> { new TweenStep("rotate", 0.5f, new[] { 0f, 0f, 90f }), new TweenStep("rotate", 0.5f, new[] { 0f, 0f, 45f }) })
+                },
+                fxSets = { new FxItem.Settings { description = "cheer", textTweenSets = { "grow", "turn" }, imageTweenSets = { "new_rotate_0.5_0_0_90" } } }
             };
-            manager.PlayFx("cheer");
-            Wait(1f);
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                manager.PlayFx("cheer");
+                Wait(1f);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
             var item = manager.fxItems.Single();
             Assert.Equal(2f, item.textMesh.transform.localScale.x, 3);
+            Assert.Equal(90f, item.textMesh.transform.eulerAngles.z, 3);
             Assert.Equal(90f, item.backImage.transform.eulerAngles.z, 3);
+            item.PlayTweenStep(item.transform, new List<TweenSet> { new TweenSet() });
+        }
+
+        [Fact]
+        public void ATypedFxMessageStaysShownWhileItFadesOut()
+        {
+            Start();
+            var manager = Add<FxManager>();
+            manager.settings = new FxManager.Settings
+            {
+                sizeModifier = 1f,
+                defaultItemContent = { message = "Well done", particlePrefab = Engine.MakePrefab(new GameObject("Sparkle")) },
+                defaultItemTimerSettings = { totalDuration = 1f, mesageFadeDuration = 1f, destroyDelay = 2f },
+                fxSets = { new FxItem.Settings { description = "typed", typeWriteSettings = { enable = true, duration = 0.5f } } }
+            };
+            manager.PlayFx("typed");
+            Wait(1.2f);
+            Assert.Equal("Well done", manager.fxItems.Single().textMesh.text);
         }
 
         [Fact]
@@ -214,6 +244,298 @@ namespace Game.Tests
             Assert.True(ended);
             Assert.True(((Button)GameScene.GetField(window, "replayButton")).gameObject.activeSelf);
             Assert.False(((Button)GameScene.GetField(window, "pauseButton")).gameObject.activeSelf);
+            panel.PlayClip("file:///intro.mp4");
+            Assert.Equal(VideoSource.Url, player.source);
+        }
+
+        /// <summary>A child object of the parent, named as given.</summary>
+        static GameObject Part(string name, GameObject parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        [Fact]
+        public void AmbientStartedWhileEffectsAreOffStaysSilent()
+        {
+            Start();
+            var audio = scene.Get<AudioManager>();
+            audio.soundSettings.effectsOn = false;
+            audio.soundSettings.ambientClips.Add(new ClipSet { description = "wind", clip = Resources.Load<AudioClip>("Game/Sounds/click") });
+            audio.SelectAndStartAmbient(false, "wind");
+            Engine.Step();
+            Assert.False(audio.ambientSource.isPlaying);
+        }
+
+        [Fact]
+        public void TheAvatarPanelShowsEachPageOfTheSortedList()
+        {
+            Start();
+            var panel = scene.Get<AvatarPanel>();
+            panel.settings.itemsPerPage = 2;
+            panel.CreateAvatars(scene.Resolve<Template.PelroNor.AvatarManager>().ReturnAvatarItems());
+            panel.InitAvatarList(panel.avatarItems.ToList());
+            panel.CreatePageItems(0);
+            Assert.Equal(new[] { 1, 2 }, panel.avatarItems.Select(a => a.settings.id));
+            panel.NextPageButtonClicked();
+            Assert.Equal(new[] { 3 }, panel.avatarItems.Select(a => a.settings.id));
+        }
+
+        [Fact]
+        public void ADropdownItemPlacedInTheSceneReportsItsClick()
+        {
+            Start();
+            var list = new GameObject("List");
+            list.SetActive(false);
+            var item = Part("item", Part("items", list)).AddComponent<CustomDropdownItem>();
+            var dropdown = list.AddComponent<CustomDropdownList>();
+            (dropdown.itemParent, dropdown.itemOverlay, dropdown.onItemSelected) = (item.transform.parent.gameObject, Part("overlay", list), new UnityEngine.Events.UnityEvent<int>());
+            int picked = -1;
+            dropdown.onItemSelected.AddListener(i => picked = i);
+            list.SetActive(true);
+            item.Selected();
+            Assert.Equal(0, picked);
+        }
+
+        class DropReporter : MonoBehaviour
+        {
+            void DragHandlerOnEndDrag(PointerEventData data) { }
+        }
+
+        [Fact]
+        public void ZonesKeepDroppedItemsSwapThemBackDraggableAndSendBackAnItemFromOutsideAFullZone()
+        {
+            Start();
+            var board = new GameObject("Board");
+            GameObject source = Part("source", board), target = Part("target", board), pool = Part("pool", board);
+            GameObject s0 = Part("s0", source), s1 = Part("s1", source), t0 = Part("t0", target);
+            Part("label", t0);
+            var reporter = new GameObject("Reporter").AddComponent<DropReporter>().gameObject;
+            DragHandler Item(string name, GameObject parent)
+            {
+                var go = Part(name, parent);
+                go.AddComponent<Image>();
+                var item = go.AddComponent<DragHandler>();
+                (item.canvasGroup, item.reporter, item.active, item.settings.autoReturnToStartParent) = (go.AddComponent<CanvasGroup>(), reporter, true, true);
+                return item;
+            }
+            DragHandler a = Item("a", s0), b = Item("b", s1), c = Item("c", pool);
+            var manager = Add<DropZoneManager>(m => (m.settings.autoControl, m.sourceParent, m.targetParent) = (true, source.transform, target.transform));
+            manager.SetupSourceZones(ZoneType.Source, true, true);
+            manager.SetupTargetZones(ZoneType.Target, false, true);
+            foreach (var zone in board.GetComponentsInChildren<DropZone>()) zone.active = true;
+            Engine.Step();
+
+            Commands.Drag("Board/source/s0/a", "Board/target/t0");
+            Assert.Equal((t0.transform, 1), (a.transform.parent, a.transform.GetSiblingIndex()));
+            Commands.Drag("Board/source/s1/b", "Board/target/t0");
+            Assert.Equal((s1.transform, true, false), (a.transform.parent, a.enabled, b.enabled));
+            Commands.Drag("Board/pool/c", "Board/target/t0");
+            Assert.Equal((pool.transform, b), (c.transform.parent, t0.GetComponent<DropZone>().childDragHandler));
+            Commands.Drag("Board/pool/c", "Board/source/s0");
+            Assert.Equal(s0.transform, c.transform.parent);
+        }
+
+        [Fact]
+        public void TheFillEdgeMarkerSitsAtTheFilledEndOfItsBar()
+        {
+            Start();
+            var bar = new GameObject("Bar");
+            var image = bar.AddComponent<Image>();
+            var rect = (RectTransform)bar.transform;
+            (rect.position, rect.anchoredPosition, rect.sizeDelta, image.fillAmount) = (new Vector3(0, 500, 0), new Vector2(0, 40), new Vector2(200, 20), 0.25f);
+            var edge = Add<FillImageEdge>(e => (e.image, e.enable) = (image, true));
+            Engine.Step();
+            Assert.Equal(new Vector2(-50, 40), ((RectTransform)edge.transform).anchoredPosition);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task ListHelpersShuffleLongListsAndDrawNothingWhenNothingIsAsked()
+        {
+            var list = Enumerable.Range(0, 300).ToList();
+            var shuffle = System.Threading.Tasks.Task.Run(() => list.Shuffle());
+            Assert.Same(shuffle, await System.Threading.Tasks.Task.WhenAny(shuffle, System.Threading.Tasks.Task.Delay(10000)));
+            Assert.Equal(Enumerable.Range(0, 300), list.OrderBy(i => i));
+            Assert.Empty(new List<int> { 1, 2 }.GetRandomItems(0));
+            Assert.Empty(new List<int>().GetRandomItems(3));
+        }
+
+        [Fact]
+        public void LocalizationComponentsSetASpriteRenderersSpriteAndALegacyTextsText()
+        {
+            Start();
+            var flag = new GameObject("Flag").AddComponent<SpriteRenderer>();
+            var english = Sprite.Create("flag-en");
+            Add<LocalizationSprite>(l => l.imageSets.Add(new LocalizationSprite.LocaleImageSet { language = "en", sprite = english }), flag.gameObject);
+            var label = new GameObject("Label").AddComponent<Text>();
+            Add<LocalizationText>(l => (l.localeKey, l.loadOn, l.executeOrder, l.finalText) = ("confirm", ExecuteOrder.awake, ExecuteOrder.start, ""), label.gameObject);
+            Engine.Step();
+            Assert.Equal(english, flag.sprite);
+            Assert.Equal("Yes", label.text);
+        }
+
+        [Fact]
+        public void APlaceholderChildLeavesTheParentItJoined()
+        {
+            var parent = new GameObject("Parent").AddComponent<PlaceHolderParent>();
+            parent.InitChildren();
+            var child = new GameObject("Child").AddComponent<PlaceHolderChild>();
+            child.AddToParent(parent);
+            child.RemoveFromParent();
+            Engine.Step();
+            Assert.Empty(parent.placeHolderChildren);
+            Assert.True(child == null);
+        }
+
+        [Fact]
+        public void PongMovesItsTargetOnlyAlongTheChosenAxis()
+        {
+            Start();
+            var paddle = new GameObject("Paddle").transform;
+            paddle.localPosition = new Vector3(0, 5, 0);
+            Add<PongPosition>(p =>
+            {
+                (p.targetTransform, p.settings.range, p.settings.incement, p.settings.orientation) = (paddle, 10f, 0.05f, Orientation.horizontal);
+                p.settings.activeGameStates.Add(CurrentState);
+            });
+            Frames(5);
+            Assert.True(paddle.localPosition.x > 0);
+            Assert.Equal(5f, paddle.localPosition.y);
+        }
+
+        [Fact]
+        public void ASpriteOutlineKeepsTheColorItIsGiven()
+        {
+            var go = new GameObject("Star");
+            go.SetActive(false);
+            var outline = go.AddComponent<SpriteOutline>();
+            outline.Init(new SpriteOutline.Settings { outlineColor = Color.red, maxOutlineAlpha = 1f });
+            Assert.Equal(Color.red, outline.GetColor());
+        }
+
+        [Fact]
+        public void ATeleportForAParentlessObjectTurnsItsTriggersBackOn()
+        {
+            Start();
+            var destination = new GameObject("Destination").AddComponent<Collider2D>();
+            var pad = new GameObject("Pad").AddComponent<Collider2D>();
+            Add<Teleport>(t => (t.destination, t.detectionTag, t.detectAndTeleportParent, t.teleportDelay) = (destination.transform, "Player", true, 0.1f), pad.gameObject);
+            var ball = new GameObject("Ball") { tag = "Player" }.AddComponent<Collider2D>();
+            pad.SendMessage("OnTriggerEnter2D", ball);
+            Wait(0.5f);
+            Assert.True(pad.isTrigger && destination.isTrigger);
+        }
+
+        [Fact]
+        public void AFadeInIsNotEndedByTheFadeOutBeforeIt()
+        {
+            Start();
+            var go = new GameObject("Fade");
+            var image = Part("image", go).AddComponent<Image>();
+            bool fadedOut = false;
+            var fade = Add<FadeImage>(f => (f.settings, f.onFadeOutCompleted) = (new FadeImage.Settings(1f, 1f), new UnityEngine.Events.UnityEvent()), go);
+            fade.onFadeOutCompleted.AddListener(() => fadedOut = true);
+            fade.ShowImageFaded(false);
+            Wait(0.5f);
+            fade.ShowImageFaded(true);
+            Wait(0.7f);
+            Assert.True(image.gameObject.activeSelf);
+            Assert.False(fadedOut);
+        }
+
+        [Fact]
+        public void AnInfoTextPlayedAgainMidMoveEndsWhereTheLastPlayGoes()
+        {
+            Start();
+            var enter = new GameObject("Enter").transform;
+            enter.position = new Vector3(0, 100, 0);
+            var exit = new GameObject("Exit").transform;
+            exit.position = new Vector3(0, -100, 0);
+            var info = Add<EnterExitTxtAnimation>(a => (a.enterPoint, a.exitPoint, a.settings) = (enter, exit, new EnterExitTxtAnimation.Settings { enterDuration = 1f, exitDuration = 0.5f }));
+            info.PlayAnimation(true);
+            Wait(0.2f);
+            info.PlayAnimation(false);
+            Wait(1.5f);
+            Assert.Equal(-100f, info.transform.position.y, 3);
+        }
+
+        [Fact]
+        public void AHamburgerMenuHiddenMidToggleOpensOnTheNextToggle()
+        {
+            Start();
+            var menu = new GameObject("Menu");
+            var button = menu.AddComponent<Button>();
+            var nested = Part("nested", menu);
+            var buttons = new[] { Part("n0", nested), Part("n1", nested) };
+            var targets = new GameObject("targets");
+            Part("t0", targets).transform.position = new Vector3(0, 50, 0);
+            Part("t1", targets).transform.position = new Vector3(0, 100, 0);
+            var hamburger = Add<HamburgerButton>(h =>
+            {
+                foreach (var (field, value) in new (string, object)[] { ("nestedObjectsParent", nested.transform), ("targetPositionsParent", targets.transform),
+                    ("nestedObjects", new List<Transform>()), ("targetPositions", new List<Transform>()), ("selectable", button), ("settings", new HamburgerButton.Settings { duration = 0.5f }) })
+                    GameScene.SetField(h, field, value);
+            }, menu);
+            hamburger.Toggle();
+            Frames(5);
+            hamburger.Show(false);
+            hamburger.Show(true);
+            Assert.True(button.interactable);
+            hamburger.Toggle();
+            Wait(1f);
+            Assert.All(buttons, b => Assert.True(b.activeSelf));
+            Assert.Equal(100f, buttons[1].transform.position.y, 3);
+        }
+
+        [Fact]
+        public void AScrollStoppedByHidingItOpensOnTheNextToggle()
+        {
+            Start();
+            var image = new GameObject("Scroll").AddComponent<Image>();
+            image.fillAmount = 0;
+            var scroll = Add<ScrollGUI>(s =>
+            {
+                (s.leftTopPanel, s.settings.openSpeed) = (image, 1f);
+                s.settings.activeStates.Add(CurrentState);
+            }, image.gameObject);
+            scroll.Toggle(0, true);
+            Wait(0.3f);
+            image.gameObject.SetActive(false);
+            image.gameObject.SetActive(true);
+            scroll.Toggle(0, true);
+            Wait(1.5f);
+            Assert.True(scroll.IsOpen());
+        }
+
+        [Fact]
+        public void ACountUpTimerReportsTheSecondsPassed()
+        {
+            Start();
+            var timer = Add<Template.Helpers.Timer>(t => (t.countDown, t.IntervalEvents) = (false, new UnityEngine.Events.UnityEvent()));
+            timer.StartTimer();
+            Wait(3.05f);
+            Assert.Equal("00:03", timer.TimePassedString(0));
+        }
+
+        [Fact]
+        public void ShakesStayAroundTheCameraAndTheObjectWhereTheyStand()
+        {
+            Start();
+            var helper = scene.Get<AnimHelper>();
+            var parent = new GameObject("Parent");
+            var camera = Part("Camera", parent).AddComponent<Camera>();
+            camera.transform.localPosition = new Vector3(100, 50, -10);
+            var box = Part("Box", parent).transform;
+            box.localPosition = new Vector3(-100, 50, 0);
+            helper.ShakeCamera(0, camera, 1f, 1f, 2f);
+            helper.ShakeTransform(box, 1f, 1f, 2f);
+            for (int i = 0; i < 10; i++)
+            {
+                Engine.Step();
+                Assert.InRange(Vector2.Distance(camera.transform.localPosition, new Vector2(100, 50)), 0f, 3f);
+                Assert.InRange(Vector2.Distance(box.localPosition, new Vector2(-100, 50)), 0f, 3f);
+            }
         }
     }
 }

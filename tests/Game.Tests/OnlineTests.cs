@@ -16,7 +16,7 @@ namespace Game.Tests
 
         GameServer StartServer(string store = null) => server = new GameServer(port, System.IO.Path.Combine(System.AppContext.BaseDirectory, "users.json"), store).Start();
 
-        void StartOnline()
+        void StartOnline(System.Action<GameScene> configure = null)
         {
             Start(s =>
             {
@@ -24,6 +24,7 @@ namespace Game.Tests
                 s.commSettings.offlineMode = false;
                 s.commSettings.localSaveData = false;
                 s.commSettings.serverSets[0].baseUrl = "http://127.0.0.1:" + port;
+                configure?.Invoke(s);
             });
         }
 
@@ -70,6 +71,17 @@ namespace Game.Tests
             WaitFor(() => State == SceneStateType.menu);
             Assert.Equal("Demo", Text("MainMenuPanel/userName"));
             Assert.False(string.IsNullOrEmpty(scene.Resolve<UserDataManager>().ReturnAccessToken()));
+        }
+
+        [Fact]
+        public void APingThatGetsNoReplyKeepsTheLoginCallFromRunning()
+        {
+            StartServer();
+            StartOnline(s => s.commSettings.serverSets[0].ip = "nohost.invalid");
+            Login();
+            Wait(1.5f);
+            Assert.Equal(SceneStateType.login, State);
+            Assert.True(Shown("ConnectingPanel"));
         }
 
         [Fact]

@@ -60,6 +60,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "playerNameInputField", "playerPasswordInputField", "loginButton", "languageButton", "exitButton" }, seen);
             Press(KeyCode.LeftShift, KeyCode.Tab);
             Assert.Equal("languageButton", Selected());
+            new GameObject("lateButton").AddComponent<UnityEngine.UI.Button>().Select();
+            Press(KeyCode.LeftShift, KeyCode.Tab);
+            Assert.Equal("lateButton", Selected());
         }
 
         [Fact]

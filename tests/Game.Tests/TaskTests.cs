@@ -12,6 +12,15 @@ namespace Game.Tests
     {
         TaskManager taskManager => scene.Get<TaskManager>();
 
+        /// <summary>The first two answers of a screen clicked one after the other: only the second stays on.</summary>
+        static void AssertOneAnswerOnAtATime(string screen)
+        {
+            var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
+            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#1");
+            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#2");
+            Assert.Equal(new[] { false, true }, toggles.Take(2).Select(t => t.toggle.isOn));
+        }
+
         void AssertCompleted(int earned, int total)
         {
             Assert.Equal(SceneStateType.results, State);
@@ -39,6 +48,7 @@ namespace Game.Tests
         {
             OpenTask(101, 1);
             var questions = ((MultipleChoiceSet)scene.Resolve<ContentManager>().ReturnTaskByTaskId(2)).questions;
+            AssertOneAnswerOnAtATime("MultipleChoiceTask(Clone)");
             for (int i = 0; i < 2; i++)
             {
                 var question = questions.First(q => q.questionText == Text(TaskParent + "MultipleChoiceTask(Clone)/questionTxt"));
@@ -53,6 +63,7 @@ namespace Game.Tests
         public void DecisionTreeFollowsEachAnswersTargetScoresTheLastAnswerAndSavesItForTheMap()
         {
             OpenTask(101, 2);
+            AssertOneAnswerOnAtATime("DecisionTreeTask(Clone)");
             AnswerWith("DecisionTreeTask(Clone)", "Ask a colleague");
             Assert.Equal("Your colleague finds it in storage. You…", Text(TaskParent + "DecisionTreeTask(Clone)/questionTxt"));
             AnswerWith("DecisionTreeTask(Clone)", "Leave it there");
@@ -110,6 +121,9 @@ namespace Game.Tests
             Commands.Drag(Screen + "dragParent/3/3. Madrid", Screen + "dropZoneParent/3. Spain");
             Wait(1f);
             AssertCompleted(10, 30);
+            var screen = (TaskDragUI)taskManager.currentTaskUI;
+            screen.CreateNextQuestion();
+            Assert.True(screen.dragParent.gameObject.activeSelf);
         }
     }
 }

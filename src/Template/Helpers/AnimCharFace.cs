@@ -50,6 +50,8 @@ namespace Template.Helpers
 
         private void OnEnable()
         {
+            // A blink cut off by disabling is ended, so the face opens its eyes again.
+            if (blinking) SetBlink(false);
             ResetBlink();
             ResetCooldown();
         }

@@ -86,6 +86,7 @@ namespace Template.Helpers
 
         IEnumerator BlinkGOSeq(float delay, GameObject go, int times, float delayInterval)
         {
+            yield return new WaitForSeconds(delay);
             var blink = true;
             var count = 0;
             // The count only grows while the game is in play. In any other state the loop just
@@ -112,6 +113,7 @@ namespace Template.Helpers
 
         IEnumerator BlinkSpritesSeq(float delay, List<SpriteRenderer> spriteRnds, int times, float delayInterval)
         {
+            yield return new WaitForSeconds(delay);
             var blink = true;
             var count = 0;
             // The flag starts true and is flipped first, so the first step disables every
@@ -140,6 +142,7 @@ namespace Template.Helpers
 
         IEnumerator FlashFocusSpriteSeq(float delay, Image image, int times, float delayInterval, Color focusColor)
         {
+            yield return new WaitForSeconds(delay);
             var focusOn = true;
             var count = 0;
             // The colour is captured once at the start, so every other step restores the colour
@@ -170,6 +173,7 @@ namespace Template.Helpers
         IEnumerator FlashSecondSpriteSeq(Image image, Sprite flashSprite, float startDelay, int times, float delayInterval, float endDelay, 
             List<GameState> activeGameStates, GameObject reporter, string messageMethod)
         {
+            yield return new WaitForSeconds(startDelay);
             var startingSprite = image.sprite;
             var flashOn = true;
             var count = 0;
@@ -480,6 +484,7 @@ namespace Template.Helpers
         {
             // The world position is saved so it can be restored after shaking local offsets.
             var startPos = new Vector3(camera.transform.position.x, camera.transform.position.y, camera.transform.position.z);
+            var startLocalPos = camera.transform.localPosition;
             var pos = new Vector3();
 
             // The shake ends at once if the game is paused, and the camera still returns to its
@@ -487,9 +492,9 @@ namespace Template.Helpers
             // factor 2 lasts about 0.5 s.
             while (duration > 0 && stateManager.gameState != GameState.paused)
             {
-                // Offsets within radius are written to local x and y, and local z is kept so depth
-                // never changes.
-                pos = new Vector3(Random.insideUnitCircle.x * radius, Random.insideUnitCircle.y * radius, camera.transform.localPosition.z);
+                // Offsets within radius around the start are written to local x and y, and local z
+                // is kept so depth never changes.
+                pos = new Vector3(startLocalPos.x + Random.insideUnitCircle.x * radius, startLocalPos.y + Random.insideUnitCircle.y * radius, camera.transform.localPosition.z);
 
                 camera.transform.localPosition = pos;
                 duration -= Time.deltaTime * decreaseFactor;
@@ -512,13 +517,14 @@ namespace Template.Helpers
         IEnumerator ShakeTransformSeq(Transform targetTransform, float duration, float decreaseFactor, float radius, Action callback = null)
         {
             var startPos = new Vector3(targetTransform.position.x, targetTransform.position.y, targetTransform.position.z);
+            var startLocalPos = targetTransform.localPosition;
             var pos = new Vector3();
 
             // Same timing as the camera shake: a pause ends the shake early, and the transform is
             // still reset.
             while (duration > 0 && stateManager.gameState != GameState.paused)
             {
-                pos = new Vector3(Random.insideUnitCircle.x * radius, Random.insideUnitCircle.y * radius, targetTransform.localPosition.z);
+                pos = new Vector3(startLocalPos.x + Random.insideUnitCircle.x * radius, startLocalPos.y + Random.insideUnitCircle.y * radius, targetTransform.localPosition.z);
 
                 targetTransform.localPosition = pos;
                 duration -= Time.deltaTime * decreaseFactor;
@@ -551,11 +557,11 @@ namespace Template.Helpers
             while (Vector2.Distance(_transform.position, endPos) > stopDistance)
             {
                 var timeInterval = Time.time - startTimestamp;
-                _transform.position = Vector2.Lerp(startPos, endPos, timeInterval * speed);
+                _transform.position = (Vector3)Vector2.Lerp(startPos, endPos, timeInterval * speed) + new Vector3(0, 0, _transform.position.z);
                 yield return null;
             }
 
-            _transform.position = endPos;
+            _transform.position = (Vector3)endPos + new Vector3(0, 0, _transform.position.z);
         }
         #endregion
         #region Scale
@@ -641,7 +647,7 @@ namespace Template.Helpers
 
         public void SpritePoingAlpha(float delay, SpriteRenderer sprRnd, float glowSpeed)
         {
-            StartCoroutine(SpritePongAlphaSeq(0f, sprRnd, glowSpeed));
+            StartCoroutine(SpritePongAlphaSeq(delay, sprRnd, glowSpeed));
         }
 
         IEnumerator SpritePongAlphaSeq(float delay, SpriteRenderer sprRnd, float glowSpeed)

@@ -34,10 +34,10 @@ namespace Template.Helpers
             if (!active) return;
 
             // Moves the left arrow between 0 and distance and the right arrow between 0 and
-            // -distance, so they bounce toward and away from each other. Both use the left arrow's
-            // y, and startingPoint is not used.
+            // -distance, so they bounce toward and away from each other. Each keeps its own y, and
+            // startingPoint is not used.
             leftArrow.rectTransform.anchoredPosition = new Vector2(Mathf.PingPong((Time.time * settings.pingPongSpeed), settings.pingPongDistance), leftArrow.rectTransform.anchoredPosition.y);
-            rightArrow.rectTransform.anchoredPosition = new Vector2(-Mathf.PingPong((Time.time * settings.pingPongSpeed), settings.pingPongDistance), leftArrow.rectTransform.anchoredPosition.y);
+            rightArrow.rectTransform.anchoredPosition = new Vector2(-Mathf.PingPong((Time.time * settings.pingPongSpeed), settings.pingPongDistance), rightArrow.rectTransform.anchoredPosition.y);
         }
     }
 }

@@ -214,8 +214,7 @@ namespace Template.Helpers
                 }
                 // Unlike PlayMusic, this plays whether or not effects are on.
                 PlayAmbient();
-                // With effects off, PauseAmbience returns at once, so ambient started above keeps
-                // playing.
+                // With effects off, PauseAmbience pauses the ambient started above.
                 PauseAmbience(!soundSettings.effectsOn);
             }
         }
@@ -234,11 +233,11 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// Does nothing while effects are off.
+        /// Only pausing works while effects are off; resuming does nothing then.
         /// </summary>
         public void PauseAmbience(bool enable)
         {
-            if (!soundSettings.effectsOn)
+            if (!soundSettings.effectsOn && !enable)
             {
                 return;
             }
@@ -561,14 +560,14 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// Ambient takes the music volume and UI the effects volume here, unlike InitVolumes.
+        /// Each source takes its own volume, as in InitVolumes.
         /// </summary>
         public void UpdateVolumesFromSoundSettings()
         {
             SetVolume(musicSource, soundSettings.musicVolume);
             SetVolume(effectSource, soundSettings.effectsVolume);
-            SetVolume(ambientSource, soundSettings.musicVolume);
-            SetVolume(uiSource, soundSettings.effectsVolume);
+            SetVolume(ambientSource, soundSettings.ambientVolume);
+            SetVolume(uiSource, soundSettings.uiVolume);
         }
 
         public bool IsMusicPlaying(string clipName)

@@ -10,8 +10,8 @@ using Zenject;
 namespace Template.Helpers
 {
     /// <summary>
-    /// Paged avatar picker. avatarItems doubles as the full sorted source list and the set of items
-    /// built for the current page, so paging rebuilds from it.
+    /// Paged avatar picker. InitAvatarList keeps the full sorted source list, and paging rebuilds
+    /// avatarItems, the items of the current page, from it.
     /// </summary>
     public class AvatarPanel : MonoBehaviour
     {
@@ -49,6 +49,7 @@ namespace Template.Helpers
 
         public List<AvatarItem> avatarItems = new List<AvatarItem>();
         public Settings settings = new Settings();
+        private List<AvatarItem.Settings> sortedAvatars = new List<AvatarItem.Settings>();
 
         #endregion
 
@@ -108,6 +109,7 @@ namespace Template.Helpers
         public void InitAvatarList(List<AvatarItem> avatarList, int selectedAvatarId = -1)
         {
             avatarItems = avatarList.OrderBy(item => item.settings.id).ToList();
+            sortedAvatars = avatarItems.Select(item => item.settings).ToList();
 
             if (selectedAvatarId != -1)
                 selectedAvatar = selectedAvatarId;
@@ -116,9 +118,8 @@ namespace Template.Helpers
             if (settings.itemsPerPage != 0)
                 totalPages = avatarList.Count / settings.itemsPerPage + (avatarList.Count % settings.itemsPerPage > 0 ? 1 : 0);
 
-            // Passes the zero-based index here, while CreatePageItems passes index + 1, so the
-            // first label can read one lower than later ones.
-            UpdatePageText(activePageIndex);
+            // The label is one-based, as in CreatePageItems.
+            UpdatePageText(activePageIndex + 1);
         }
 
         private void UpdatePageText(int activePage)
@@ -148,13 +149,13 @@ namespace Template.Helpers
             int startIndex = pageIndex * settings.itemsPerPage;
             // Worked example: 7 items, 3 per page, page 2 gives startIndex 6 and itemsCount min(3,
             // 1) = 1.
-            int itemsCount = Mathf.Min(settings.itemsPerPage, avatarItems.Count - startIndex);
+            int itemsCount = Mathf.Min(settings.itemsPerPage, sortedAvatars.Count - startIndex);
             
 
             // Create avatar items for the current page
             for (int i = 0; i < itemsCount; i++)
             {
-                CreateAvatarItem(avatarItems[startIndex + i].settings);
+                CreateAvatarItem(sortedAvatars[startIndex + i]);
             }
         }
 

@@ -177,14 +177,15 @@ namespace Template.Helpers
 
                     yield return null;
                 }
-                // Waits one more frame before reporting success.
+                // Waits one more frame before reporting the result; a ping that got no reply has
+                // a negative time.
                 yield return null;
                 if (debugOn)
                 {
                     Debug.Log("Ping duration: " + timePassed.ToString("n3") + " from " + serverSet.baseUrl);
                 }
 
-                PingResult successPingResult = new PingResult(true, timePassed);
+                PingResult successPingResult = new PingResult(ping.time >= 0, timePassed);
                 dataModel = (T)Tools.ReturnDataModel(dataModel, successPingResult);
 
                 currentReturnCommObj = returnCommObj;
@@ -214,7 +215,7 @@ namespace Template.Helpers
         /// </summary>
         IEnumerator GetCallResult<T>(ApiCall apiCall, IObserver<T> observer, Action<WebCallResult> returnAction, IReturnCommunication returnCommObj, string accessToken, bool debugOn = true, bool debugContent = false)
         {
-            var uwr = UnityWebRequest.Get(apiCall.ReturnFullUrl());
+            using var uwr = UnityWebRequest.Get(apiCall.ReturnFullUrl());
 
             if(!Tools.IsNullOrEmpty(accessToken)) uwr.SetRequestHeader("Authorization", "Bearer " + accessToken);
 
@@ -301,7 +302,7 @@ namespace Template.Helpers
             var data = Encoding.UTF8.GetBytes(jsonBody);
 
             // Put builds an upload handler for the raw bytes; the method is then changed to POST.
-            var uwr = UnityWebRequest.Put(apiCall.ReturnFullUrl(), data);
+            using var uwr = UnityWebRequest.Put(apiCall.ReturnFullUrl(), data);
             uwr.method = "POST";
 
             if (!Tools.IsNullOrEmpty(accessToken)) uwr.SetRequestHeader("Authorization", "Bearer " + accessToken);

@@ -26,7 +26,7 @@ namespace Template.Helpers
             var bounds = new Rect(0, 0, parent.rect.width, parent.rect.height);
 
             // At 90 or 270 degrees the image is shown sideways, so the bounds are swapped.
-            if (Mathf.RoundToInt(imageTransform.eulerAngles.z) % 180 == 90)
+            if (Mathf.RoundToInt(imageTransform.localEulerAngles.z) % 180 == 90)
                 bounds.size = new Vector2(bounds.height, bounds.width);
 
             //Size by height first

@@ -196,6 +196,8 @@ namespace Template.Helpers
         private void CheckReferences()
         {
             items = Tools.ReturnChildListMonoBehaviour<CustomDropdownItem>(itemParent.transform);
+            // Items placed in the scene keep their own settings and report to this list.
+            items.ForEach(item => item.Init(this, item.settings));
         }
 
         #endregion

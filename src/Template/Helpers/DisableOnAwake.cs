@@ -15,8 +15,19 @@ namespace Template.Helpers
 
         void Awake()
         {
-            // Runs once at Awake; nothing in this component reactivates the object later.
+            // Runs once at Awake for the platform built for; nothing in this component reactivates
+            // the object later.
+#if UNITY_EDITOR
+            gameObject.SetActive(unityEditor);
+#elif UNITY_ANDROID
+            gameObject.SetActive(android);
+#elif UNITY_STANDALONE_OSX
+            gameObject.SetActive(macOSX);
+#elif UNITY_WEBGL
+            gameObject.SetActive(webGL);
+#else
             gameObject.SetActive(windows);
+#endif
         }
     }
 }

@@ -179,8 +179,9 @@ namespace Template.Helpers
 				reporter.SendMessage("DragHandlerOnEndDrag", eventData);
 			}
 			
-			// Still under the root or the start parent means no zone took the item.
-			if (transform.parent == rootTransform || transform.parent == startParent)
+			// Still under the root means no zone took the item; a zone that took it, or sent it back,
+			// has already reparented it.
+			if (transform.parent == rootTransform)
 			{
 				if (settings.autoReturnToStartParent)
 				{

@@ -110,11 +110,18 @@ namespace Template.Helpers
             // item back to where it started.
             if ((settings.dropOnSameZoneTypeOnly && HasTheSameZoneType(dragHandler, dropZone)) ||
                 !settings.dropOnSameZoneTypeOnly) {
-                // An occupied zone swaps: its current item moves to the dropped item's old zone;
-                // otherwise the old zone is marked empty.
-                if (dropZone.childDragHandler != null && dragHandler != dropZone.childDragHandler)
+                // An occupied zone swaps: its current item moves to the dropped item's old zone and
+                // is draggable as that zone allows; an item from outside any zone has nothing to
+                // swap with and goes back. Otherwise the old zone, if any, is marked empty.
+                if (dropZone.childDragHandler != null && dragHandler != dropZone.childDragHandler) {
+                    if (dragHandler.parentZone == null) {
+                        dragHandler.ReturnToStartParent();
+                        return;
+                    }
                     dropZone.childDragHandler.SetParentZone(dragHandler.parentZone, settings.hideDrops);
-                else
+                    dropZone.childDragHandler.enabled = dragHandler.parentZone.settings.canDrag;
+                }
+                else if (dragHandler.parentZone != null)
                     dragHandler.parentZone.childDragHandler = null;
 
                 dragHandler.SetParentZone(dropZone, settings.hideDrops);

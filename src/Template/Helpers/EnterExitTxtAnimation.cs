@@ -39,8 +39,9 @@ namespace Template.Helpers
         
         public void PlayAnimation(bool enter)
         {
-            // Jumps to the opposite point first, so the tween always runs the full path even if
-            // one is already running.
+            // A running tween is stopped, then it jumps to the opposite point, so the new tween
+            // always runs the full path alone.
+            transform.DOKill();
             transform.position = enter ? exitPoint.position : enterPoint.position;
             transform.DOMove(enter ? enterPoint.position : exitPoint.position, enter ? settings.enterDuration : settings.exitDuration).SetEase(enter ? settings.enterEase : settings.exitEase);
         }

@@ -34,6 +34,8 @@ namespace Template.Helpers
         /// out they are only switched off once the fade time has passed.
         /// </summary>
         public void ShowImageFaded(bool enable, bool reversed = false) {
+            // The delayed calls of an earlier fade are dropped, so they cannot end this one.
+            StopAllCoroutines();
             if (enable) {
                 gameObject.SetActive(true);
                 ActivateImage(true);

@@ -32,7 +32,7 @@ namespace Template.Helpers
                 // part. Example: width 200, center 0, fill 0.25 gives -100 + 50 = -50, plus
                 // offset.
                 GetComponent<RectTransform>().anchoredPosition = new Vector2(imagePoint.x - imageLength / 2 + image.fillAmount * imageLength + offset,
-                                                                             image.transform.position.y);
+                                                                             imagePoint.y);
             }
         }
     }

@@ -127,8 +127,9 @@ namespace Template.Helpers
         IEnumerator ShowMessageSeq(float delay, bool enable, string text, float fadeSpeed)
         {
             yield return new WaitForSeconds(delay);
-            // With the typewriter on, the text starts empty so characters are added one by one.
-            textMesh.text = settings.typeWriteSettings.enable ? "" : messageText;
+            // With the typewriter on, the text starts empty so characters are added one by one; the
+            // closing pass keeps the message to fade it out.
+            textMesh.text = settings.typeWriteSettings.enable && enable ? "" : messageText;
             if (enable)
             {
                 textMesh.enabled = true;
@@ -140,8 +141,8 @@ namespace Template.Helpers
         IEnumerator CreateParticleSeq(float delay, GameObject particlePrefab)
         {
             yield return new WaitForSeconds(delay);
-            // A null particlePrefab is passed straight to Instantiate.
-            particle = Instantiate(particlePrefab, particleParent);
+            // Without a particlePrefab there is no particle.
+            if (particlePrefab != null) particle = Instantiate(particlePrefab, particleParent);
         }
         #endregion
 
@@ -163,10 +164,9 @@ namespace Template.Helpers
             {
                 if ( uiItem == null || tweenSetList == null) return;
 
-                // Each set with steps triggers a full pass over the whole list, so with two sets
-                // the first steps of both are consumed twice.
+                // Each set with steps plays its own first step once.
                 foreach (var item in tweenSetList) {                
-                    if (item.steps.Any()) PlayTweenStep(uiItem, tweenSetList);
+                    if (item.steps.Any()) PlayTweenStep(uiItem, new List<TweenSet> { item });
                 }
             }
             
@@ -178,8 +178,8 @@ namespace Template.Helpers
                 {
                     // A null entry stops the rest of the list, not just that entry.
                     if (tweenSet == null) return;
-                    // Throws on a set whose steps are already empty, because steps[0] is read
-                    // before any check.
+                    // A set whose steps are already used up is skipped.
+                    if (!tweenSet.steps.Any()) continue;
                     var tweenStep = tweenSet.steps[0];
                     tweenSet.steps.RemoveAt(0);
 
@@ -216,9 +216,9 @@ namespace Template.Helpers
         {
             yield return new WaitForSeconds(startDelay);
             int charIndex = 0;
-            // Stops once the text matches fullText; it also stops when the object goes inactive or
-            // the text mesh is gone.
-            while (gameObject.activeInHierarchy && textMesh != null && textMesh.text != fullText && fullText.Any())
+            // Stops once the text matches fullText or every character is typed; it also stops when
+            // the object goes inactive or the text mesh is gone.
+            while (gameObject.activeInHierarchy && textMesh != null && textMesh.text != fullText && charIndex < fullText.Length)
             {
                 textMesh.text += fullText[charIndex++];
                 yield return new WaitForSeconds(interDelay);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UniRx;
@@ -64,7 +65,7 @@ namespace Template.Helpers
             yield return new WaitForSeconds(delay);
             var fxItem = fxItemFactory.Create();
             fxItems.Add(fxItem);
-            fxItem.transform.SetParent(transform);
+            fxItem.transform.SetParent(itemParent);
             // sizeModifier multiplies every axis; a value of 0 makes the item invisible.
             fxItem.transform.localScale = Vector3.one * settings.sizeModifier;
             fxItem.transform.localPosition = Vector3.zero;
@@ -177,8 +178,8 @@ namespace Template.Helpers
                     if (description.StartsWith("new"))
                     {
                         var tweenSet = new TweenSet(CreateNewTweenSet(description));
-                        if (tweenSet != null) returnTweenSets.Add(tweenSet);   
-                        else Debug.LogWarning($"Cannot create new TweenSet: {tweenSet.description}");
+                        if (tweenSet.steps.Any()) returnTweenSets.Add(tweenSet);   
+                        else Debug.LogWarning($"Cannot create new TweenSet: {description}");
                         
                         return returnTweenSets;
                     }
@@ -203,11 +204,11 @@ namespace Template.Helpers
                         float[] parameters = new float[length];
                         for (int i = 0; i < length; i++)
                         {
-                            // float.Parse uses the current culture, so decimal separators depend
-                            // on it.
-                            parameters[i] = float.Parse(descriptionSplit[3 + i]);
+                            // Numbers are read with the invariant culture, so the decimal separator
+                            // is always a point, whatever the device's culture.
+                            parameters[i] = float.Parse(descriptionSplit[3 + i], CultureInfo.InvariantCulture);
                         }
-                        return new TweenSet(descriptionSplit[1], new List<TweenStep>{new TweenStep(descriptionSplit[1], float.Parse(descriptionSplit[2]), parameters)});
+                        return new TweenSet(descriptionSplit[1], new List<TweenStep>{new TweenStep(descriptionSplit[1], float.Parse(descriptionSplit[2], CultureInfo.InvariantCulture), parameters)});
                     }
                     Debug.LogWarning($"Cannot create new tweenSet: {description}");
                     return null;

@@ -82,9 +82,10 @@ namespace Template.Helpers
 
             if (!enable)
             {
-                // Hidden menus snap every nested button home and kill its tweens, so the next
-                // Toggle starts collapsed.
+                // Hidden menus snap every nested button home, hide it and kill its tweens, and
+                // clicks are allowed again, so the next Toggle starts collapsed.
                 ResetNestedObjects();
+                EnableInteraction(true);
             }
         }
 
@@ -173,7 +174,7 @@ namespace Template.Helpers
             foreach (Transform button in nestedObjects)
             {
                 button.position = selectable.transform.position;
-                button.DOKill();
+                EnableButton(button.gameObject, false);
             }
         }
 

@@ -218,7 +218,7 @@ namespace Template.Helpers
             bool isOnList = false;
             T randomItem = default;
 
-            do
+            while (templist.Count < amount)
             {
                 isOnList = false; ;
                 lock (list) // to avoid modyfing list during loop
@@ -238,7 +238,7 @@ namespace Template.Helpers
                         }
                     } while (isOnList);
                 }
-            } while (templist.Count < amount);
+            }
 
             return templist;
         }
@@ -307,16 +307,16 @@ namespace Template.Helpers
         /// </summary>
         public static void Shuffle<T>(this IList<T> list)
         {
-            var provider = new RNGCryptoServiceProvider();
+            using var provider = new RNGCryptoServiceProvider();
             var n = list.Count;
             // Iterates from the back, swapping a random index in 0..n-1 into the last open slot
-            // n-1.
+            // n-1. The random value has four bytes, so lists of any length get an unbiased index.
             while (n > 1)
             {
-                var box = new byte[1];
+                var box = new byte[4];
                 do provider.GetBytes(box);
-                while (!(box[0] < n * (byte.MaxValue / n)));
-                var k = (box[0] % n);
+                while (!(System.BitConverter.ToUInt32(box, 0) < n * (uint.MaxValue / n)));
+                var k = (int)(System.BitConverter.ToUInt32(box, 0) % n);
                 n--;
                 var value = list[k];
                 list[k] = list[n];

@@ -55,7 +55,7 @@ namespace Template.Helpers
 
         public void UpdateImageByLanguage(string language)
         {
-            if (image != null)
+            if (image != null || spriteRenderer != null)
             {
                 LocaleImageSet localeImageSet = ReturnImageSet(language);
 

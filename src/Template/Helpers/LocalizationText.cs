@@ -111,13 +111,16 @@ namespace Template.Helpers
             if (text != null && localization != null)
                 text.text = finalText;
 
-            Tools.UpdateText(textMesh, localization.Txt(localeKey));
+            Tools.UpdateText(textMesh, finalText);
         }
 
         void CheckReferences()
         {
             if (textMesh == null)
                 textMesh = GetComponent<TextMeshProUGUI>();
+
+            if (text == null)
+                text = GetComponent<Text>();
         }
     }
 
@@ -134,13 +137,13 @@ namespace Template.Helpers
         void OnEnable()
         {
             if (enable)
-                Debug.Log($"Enable GameObect: {transform.parent.name}/{gameObject.name}");
+                Debug.Log($"Enable GameObect: {transform.parent?.name}/{gameObject.name}");
         }
 
         void OnDisable()
         {
             if (enable)
-                Debug.Log($"Disable GameObect: {transform.parent.name} / {gameObject.name}");
+                Debug.Log($"Disable GameObect: {transform.parent?.name} / {gameObject.name}");
         }
     }
 }

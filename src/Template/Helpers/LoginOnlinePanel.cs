@@ -121,8 +121,8 @@ namespace Template.Helpers
         public void CheckLoginButtonInteraction()
         {
             // The limits are strict: with minUserNameCharacters set to 3, a name needs at least 4
-            // characters. The length check uses the untrimmed text.
-            loginButton.interactable = playerNameInputField.text.Length > settings.minUserNameCharacters && playerPasswordInputField.text.Length > settings.minPasswordCharacters;
+            // characters. The lengths are those of the trimmed texts used for login.
+            loginButton.interactable = playerNameInputField.text.Trim().Length > settings.minUserNameCharacters && playerPasswordInputField.text.Trim().Length > settings.minPasswordCharacters;
         }
 
         public void ShowLoginProgress(bool enable)

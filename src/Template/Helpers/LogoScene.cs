@@ -76,7 +76,7 @@ namespace Template.Helpers
                 {
                     timeCounter += Time.deltaTime;
 
-                    if (fadeInSettings.useZoom && Vector2.Distance(transform.localScale, targetZoomScale) > fadeInSettings.zoomScaleThreshold)
+                    if (fadeInSettings.useZoom && Vector2.Distance(logo.transform.localScale, targetZoomScale) > fadeInSettings.zoomScaleThreshold)
                         logo.transform.localScale = Vector2.MoveTowards(logo.transform.localScale, targetZoomScale, fadeInSettings.zoomSpeed * Time.deltaTime);
 
                     yield return null;
@@ -113,7 +113,7 @@ namespace Template.Helpers
                 {
                     timeCounter += Time.deltaTime;
 
-                    if (fadeOutSettings.useZoom && Vector2.Distance(transform.localScale, targetZoomScale) > fadeOutSettings.zoomScaleThreshold)
+                    if (fadeOutSettings.useZoom && Vector2.Distance(logo.transform.localScale, targetZoomScale) > fadeOutSettings.zoomScaleThreshold)
                         logo.transform.localScale = Vector2.MoveTowards(logo.transform.localScale, targetZoomScale, fadeOutSettings.zoomSpeed * Time.deltaTime);
 
                     yield return null;

@@ -108,8 +108,8 @@ namespace Template.Helpers
 
         void UpdateFeedbackText(bool checkUserList = false)
         {
-            // Length and duplicate feedback use the trimmed text, but CheckInputText uses the raw
-            // text, so with surrounding spaces the OK button and the feedback can disagree.
+            // Length and duplicate feedback use the trimmed text, as CheckInputText does, so the OK
+            // button and the feedback agree.
             string usernameText = usernameInputField.text.Trim();
 
             List<string> feedbackStrings = new List<string>();
@@ -188,9 +188,8 @@ namespace Template.Helpers
             
             if (CheckInputText() && AvailableUserName())
             {
-                // Stores the untrimmed text, even though availability was checked on the trimmed
-                // one.
-                newUsername = usernameInputField.text;
+                // Stores the trimmed text, the one availability was checked on.
+                newUsername = usernameInputField.text.Trim();
                 // Clears the field before raising the event, so listeners must read the name
                 // through ReturnNewUsername.
                 Show(false, true);
@@ -216,8 +215,8 @@ namespace Template.Helpers
 
         bool CheckInputText()
         {
-            if (usernameInputField.text.Length >= settings.minUserNameCharacters
-                && Tools.IsValidFilename(usernameInputField.text))
+            if (usernameInputField.text.Trim().Length >= settings.minUserNameCharacters
+                && Tools.IsValidFilename(usernameInputField.text.Trim()))
             {
                 return true;
             }

@@ -56,9 +56,9 @@ namespace Template.Helpers
 
         void UpdateOutlineAlpha(float value)
         {
-            // The alpha ranges from the clamped minAlpha up to minAlpha plus maxAlpha; with min
-            // 0.2 and max 1 it can reach 1.2, which Color clamps to 1 when drawn.
-            float alpha = Mathf.Clamp(settings.minAlpha, 0, 1) + Mathf.PingPong(value, settings.maxAlpha);
+            // The alpha ranges from the clamped minAlpha up to maxAlpha; with min 0.2 and max 1 it
+            // swings between 0.2 and 1.
+            float alpha = Mathf.Clamp(settings.minAlpha, 0, 1) + Mathf.PingPong(value, settings.maxAlpha - Mathf.Clamp(settings.minAlpha, 0, 1));
 
             if (outline != null)
             {

@@ -17,8 +17,10 @@ namespace Template.Helpers
         /// A null parent is ignored, so the item simply stays outside any list.
         /// </summary>
         public void AddToParent(PlaceHolderParent placeHolderParent) {
-            if (placeHolderParent != null)
+            if (placeHolderParent != null) {
+                this.placeHolderParent = placeHolderParent;
                 placeHolderParent.AddChild(this);
+            }
         }
 
         /// <summary>

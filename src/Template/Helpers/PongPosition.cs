@@ -46,17 +46,18 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// Axes not driven keep their current value.
+        /// Axes not driven, and the depth, keep the target's current value.
         /// </summary>
-        private Vector2 CalculateTargetPoint(float finalValue) {
-            return new Vector2(settings.orientation == Orientation.horizontal ||
+        private Vector3 CalculateTargetPoint(float finalValue) {
+            return new Vector3(settings.orientation == Orientation.horizontal ||
                                settings.orientation == Orientation.both
                                    ? finalValue
-                                   : transform.localPosition.x,
+                                   : targetTransform.localPosition.x,
                                settings.orientation == Orientation.vertical ||
                                settings.orientation == Orientation.both
                                    ? finalValue
-                                   : transform.localPosition.y);
+                                   : targetTransform.localPosition.y,
+                               targetTransform.localPosition.z);
         }
 
         private float CalcFinalValue() {

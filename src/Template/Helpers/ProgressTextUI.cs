@@ -47,7 +47,7 @@ namespace Template.Helpers
 					if (++repeatCounter > settings.repeats)
 					{
 						progressTxt.text = "";
-						repeatCounter = 0;
+						repeatCounter = 1;
 					}
 
 					progressTxt.text += settings.repeatTxt;

@@ -44,7 +44,7 @@ namespace Template.Helpers
                 settings.activeGameStates.Contains(stateManager.gameState)) {
                 if (settings.continuesRotation) {
                     // Continuous mode turns baseTurnSpeed degrees per second about Z.
-                    transform.Rotate(new Vector3(transform.rotation.x, transform.rotation.y, Time.deltaTime * settings.baseTurnSpeed));
+                    transform.Rotate(new Vector3(0, 0, Time.deltaTime * settings.baseTurnSpeed));
                 }
                 else
                 {
@@ -56,7 +56,7 @@ namespace Template.Helpers
                         coolDownCounter = 0;
                         // The jump grows with Time.time, so later jumps are larger. Example: at 10
                         // s with speed 0.5 the turn is 5 degrees; randomSide may reverse the sign.
-                        transform.Rotate(new Vector3(transform.rotation.x, transform.rotation.y,
+                        transform.Rotate(new Vector3(0, 0,
                                                      Time.time *
                                                      settings.RandomSpeed() * (settings.randomSide ? (Tools.RandomBool(false) ? 1 : -1) : 1)));
                     }

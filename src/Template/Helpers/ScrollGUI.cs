@@ -83,6 +83,12 @@ namespace Template.Helpers
 				Debug.Log("Scroll coroutine active, prev: " + settings.open + ", next: " + enable);
 		}
 		
+		// Deactivating the object stops the sequence, so the next Toggle starts a new one.
+		void OnDisable()
+		{
+			coroutine = null;
+		}
+
 		IEnumerator ToggleSeq()
 		{
 			yield return new WaitForSeconds(settings.startDelay);

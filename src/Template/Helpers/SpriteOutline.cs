@@ -87,8 +87,10 @@ namespace Template.Helpers
 		{
 			if (settings != null)
 			{
-				// Later color changes work on this copy.
+				// Later color changes work on this copy. The JSON copy skips the outline color, so
+				// it is copied by hand.
 				this.settings = Tools.CloneJson(settings);
+				this.settings.outlineColor = settings.outlineColor;
 				this.defaultColor = defaultColor;
 			}
 		}
@@ -119,9 +121,9 @@ namespace Template.Helpers
 		{
 			if (blink)
 			{
-				// With min 0.2, max 0.6 and fadeSpeed 1, alpha swings between 0.2 and 0.8 and back
-				// every 1.2 seconds.
-				settings.outlineColor.a = Mathf.Clamp(settings.minOutlineAlpha, 0, 1) + Mathf.PingPong(time * settings.fadeSpeed, settings.maxOutlineAlpha);
+				// With min 0.2, max 0.6 and fadeSpeed 1, alpha swings between 0.2 and 0.6 and back
+				// every 0.8 seconds.
+				settings.outlineColor.a = Mathf.Clamp(settings.minOutlineAlpha, 0, 1) + Mathf.PingPong(time * settings.fadeSpeed, settings.maxOutlineAlpha - Mathf.Clamp(settings.minOutlineAlpha, 0, 1));
 				SetColor(settings.outlineColor);
 			}
 		}

@@ -104,9 +104,10 @@ namespace Template.Helpers
         {
             yield return new WaitForSeconds(startDelay);
 
-            // The object may have been destroyed during the delay. Unity's overloaded null check
-            // catches that, so the triggers are restored and nothing moves.
-            if (collision.gameObject == null)
+            // The object may have been destroyed during the delay. Unity's overloaded null check on
+            // the collider catches that before its gameObject is read, so the triggers are
+            // restored and nothing moves.
+            if (collision == null)
             {
                 SetTriggers(true);
                 yield break;
@@ -118,6 +119,7 @@ namespace Template.Helpers
 
                 if (detectAndTeleport == null)
                 {
+                    SetTriggers(true);
                     yield break;
                 }
 

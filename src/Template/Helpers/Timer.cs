@@ -264,7 +264,7 @@ namespace Template.Helpers
         public string TimePassedString(int timeAdj)
         {
             // allow the timepassed to go over the total time
-            float timePassed = countDown ? GetTime() - totalSecs - timeAdj : GetTime() + totalSecs;
+            float timePassed = countDown ? GetTime() - totalSecs - timeAdj : totalSecs - GetTime();
 
             return FormatTimerText(GetMins((int)timePassed), GetSecs((int)timePassed));
         }
@@ -290,10 +290,9 @@ namespace Template.Helpers
         // return total time in seconds
         int GetTime()
         {
-            // This converts to seconds, but without the miliseconds flag it scales by 60. For
-            // example, 60000 gives 3600, so the total is read as minutes. With the flag set, 60000
-            // gives 60.
-            return totalTime * (miliseconds ? 1 : 60) / 1000;
+            // totalTime is in milliseconds, so 60000 gives 60, the same total that AdjustTimer and
+            // TimePassed use.
+            return totalTime / 1000;
         }
 
         static int GetMins(int secs)

@@ -125,6 +125,12 @@ namespace Template.Helpers
             Tools.SetMaterial(backImage, tempMaterial);
         }
 
+        private void OnDestroy()
+        {
+            // The copy belongs to this item alone, so it goes with it.
+            Destroy(tempMaterial);
+        }
+
         #endregion
 
         public void Init(UICounter uICounter)

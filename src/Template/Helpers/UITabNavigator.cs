@@ -75,8 +75,8 @@ namespace Template.Helpers
                 Selectable currentSelectable = currentSelectedItem.GetComponent<Selectable>();
                 if (currentSelectable != null)
                 {
-                    // When the current object is not in the list, IndexOf gives -1, and moving
-                    // forward then picks index 0.
+                    // When the current object is not in the list, IndexOf gives -1: moving forward
+                    // then picks index 0, and moving back is handled as from the first item.
                     Selectable nextSelectable
                         = FindNextSelectable(orderedSelectables.IndexOf(currentSelectable),
                                              isNavigateBackward,
@@ -117,7 +117,7 @@ namespace Template.Helpers
             {
                 if (isNavigateBackward)
                 {
-                    if (currentSelectableIndex == 0)
+                    if (currentSelectableIndex <= 0)
                     {
                         // At either end, wrapping jumps to the other end. Otherwise the result is
                         // null and the selection stays.

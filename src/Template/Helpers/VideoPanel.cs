@@ -128,9 +128,11 @@ namespace Template.Helpers
             switch (ReturnVideoSource(clipName))
             {
                 case VideoSource.VideoClip:
+                    videoPlayer.source = VideoSource.VideoClip;
                     videoPlayer.clip = clipName as VideoClip;
                     break;
                 case VideoSource.Url:
+                    videoPlayer.source = VideoSource.Url;
                     videoPlayer.url = clipName as string;
                     break;
                 default:
@@ -298,9 +300,8 @@ namespace Template.Helpers
                 SetRectDimensions(panelRect, defaultPanelDimensions);
                 SetRectDimensions(videoTexture, defaultVideoTextureDimensions);
                 SetRectPosition(panelRect, defaultPanelPosition);
-                // The stored anchored position is turned into world space through this panel
-                // before it is assigned.
-                SetRectPosition(videoTexture, transform.TransformPoint((Vector2)defaultVideoTexturePosition));
+                // The stored anchored position is restored as an anchored position.
+                SetRectAnchoredPosition(videoTexture, defaultVideoTexturePosition);
                 closeButton.anchoredPosition = defaultCloseButtonPosition;
                 // Only window mode refreshes the bars here.
                 ShowButtonBar();

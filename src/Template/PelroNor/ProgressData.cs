@@ -27,7 +27,7 @@ namespace Template.PelroNor
             var nextIndex = nodes.IndexOf(currentNode) + 1;
             // The stop index is exclusive: with stopNodeIndex 3, the node at index 2 can still
             // open, but index 3 and later stay locked.
-            if ((!useStopNode && nextIndex < nodes.Count) || ((useStopNode) && (nextIndex < stopNodeIndex)))
+            if ((!useStopNode && nextIndex < nodes.Count) || ((useStopNode) && (nextIndex < stopNodeIndex) && (nextIndex < nodes.Count)))
             {
                 var nextNode = nodes[nextIndex];
                 if (nextNode != null)

@@ -137,9 +137,9 @@ namespace Template.PelroNor
             {
                 if (i < answersCopy.Count)
                 {
-                    // Passing a null group here detaches the toggle from the group set at
-                    // creation, while SetAllTogglesOff below still runs on the group.
-                    answerToggles[i].Init(this, null);
+                    // The toggle stays in the group, so one answer is on at a time and
+                    // SetAllTogglesOff below reaches it.
+                    answerToggles[i].Init(this, toggleGroup);
                     answerToggles[i].InitData(answersCopy[i]);
                     answerToggles[i].UpdateAnswer(answersCopy[i].answerText);
                     answerToggles[i].ShowButton(true);

@@ -96,6 +96,7 @@ namespace Template.PelroNor
 
         private void ResetPanelItems()
         {
+            dragParent.gameObject.SetActive(true);
             dropZoneParent.gameObject.SetActive(true);
             questionPanel.SetActive(true);
             ShowFeedbackText(false);

@@ -111,7 +111,7 @@ namespace Template.PelroNor {
             usedDataSet.questions.Clear(); //clear questions
 
             //clone list so all questions can be returned after answering
-            remainingQuestions = newDataSet.questions.ToList();
+            remainingQuestions = Tools.CloneJson(newDataSet).questions.ToList();
 
             // Counted from the source list, because the list above gets shorter as questions are
             // drawn.
@@ -188,7 +188,7 @@ namespace Template.PelroNor {
             {
                 if (newAnswerList.Count > i)
                 {
-                    answerToggles[i].Init(this);
+                    answerToggles[i].Init(this, toggleGroup);
                     answerToggles[i].UpdateCorrect(newAnswerList[i].isCorrect);
                     answerToggles[i].UpdateAnswer(newAnswerList[i].answerText);
                     answerToggles[i].ShowButton(true);

@@ -92,7 +92,7 @@ namespace Template.PelroNor {
             usedDataSet.questions.Clear(); //clear questions
 
             //clone list so all questions can be returned after answering
-            remainingQuestions = newDataSet.questions.ToList();
+            remainingQuestions = Tools.CloneJson(newDataSet).questions.ToList();
 
             totalQuestions = newDataSet.questions.Count;
 
