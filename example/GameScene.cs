@@ -62,7 +62,7 @@ namespace Example
         public T Resolve<T>() => sceneContext.Container.Resolve<T>();
 
         #region Building blocks
-        static GameObject Child(GameObject parent, string name, bool active = true)
+        public static GameObject Child(GameObject parent, string name, bool active = true)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
@@ -70,7 +70,7 @@ namespace Example
             return go;
         }
 
-        static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
+        public static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
         /// <summary>Gives every empty UI field of the component a child object holding it.</summary>
         public static T Fill<T>(T component) where T : Component

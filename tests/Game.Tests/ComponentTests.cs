@@ -248,14 +248,6 @@ namespace Game.Tests
             Assert.Equal(VideoSource.Url, player.source);
         }
 
-        /// <summary>A child object of the parent, named as given.</summary>
-        static GameObject Part(string name, GameObject parent)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         [Fact]
         public void AmbientStartedWhileEffectsAreOffStaysSilent()
         {
@@ -288,9 +280,9 @@ namespace Game.Tests
             Start();
             var list = new GameObject("List");
             list.SetActive(false);
-            var item = Part("item", Part("items", list)).AddComponent<CustomDropdownItem>();
+            var item = GameScene.Child<CustomDropdownItem>(GameScene.Child(list, "items"), "item");
             var dropdown = list.AddComponent<CustomDropdownList>();
-            (dropdown.itemParent, dropdown.itemOverlay, dropdown.onItemSelected) = (item.transform.parent.gameObject, Part("overlay", list), new UnityEngine.Events.UnityEvent<int>());
+            (dropdown.itemParent, dropdown.itemOverlay, dropdown.onItemSelected) = (item.transform.parent.gameObject, GameScene.Child(list, "overlay"), new UnityEngine.Events.UnityEvent<int>());
             int picked = -1;
             dropdown.onItemSelected.AddListener(i => picked = i);
             list.SetActive(true);
@@ -308,13 +300,13 @@ namespace Game.Tests
         {
             Start();
             var board = new GameObject("Board");
-            GameObject source = Part("source", board), target = Part("target", board), pool = Part("pool", board);
-            GameObject s0 = Part("s0", source), s1 = Part("s1", source), t0 = Part("t0", target);
-            Part("label", t0);
+            GameObject source = GameScene.Child(board, "source"), target = GameScene.Child(board, "target"), pool = GameScene.Child(board, "pool");
+            GameObject s0 = GameScene.Child(source, "s0"), s1 = GameScene.Child(source, "s1"), t0 = GameScene.Child(target, "t0");
+            GameScene.Child(t0, "label");
             var reporter = new GameObject("Reporter").AddComponent<DropReporter>().gameObject;
             DragHandler Item(string name, GameObject parent)
             {
-                var go = Part(name, parent);
+                var go = GameScene.Child(parent, name);
                 go.AddComponent<Image>();
                 var item = go.AddComponent<DragHandler>();
                 (item.canvasGroup, item.reporter, item.active, item.settings.autoReturnToStartParent) = (go.AddComponent<CanvasGroup>(), reporter, true, true);
@@ -432,7 +424,7 @@ namespace Game.Tests
         {
             Start();
             var go = new GameObject("Fade");
-            var image = Part("image", go).AddComponent<Image>();
+            var image = GameScene.Child<Image>(go, "image");
             bool fadedOut = false;
             var fade = Add<FadeImage>(f => (f.settings, f.onFadeOutCompleted) = (new FadeImage.Settings(1f, 1f), new UnityEngine.Events.UnityEvent()), go);
             fade.onFadeOutCompleted.AddListener(() => fadedOut = true);
@@ -466,11 +458,11 @@ namespace Game.Tests
             Start();
             var menu = new GameObject("Menu");
             var button = menu.AddComponent<Button>();
-            var nested = Part("nested", menu);
-            var buttons = new[] { Part("n0", nested), Part("n1", nested) };
+            var nested = GameScene.Child(menu, "nested");
+            var buttons = new[] { GameScene.Child(nested, "n0"), GameScene.Child(nested, "n1") };
             var targets = new GameObject("targets");
-            Part("t0", targets).transform.position = new Vector3(0, 50, 0);
-            Part("t1", targets).transform.position = new Vector3(0, 100, 0);
+            GameScene.Child(targets, "t0").transform.position = new Vector3(0, 50, 0);
+            GameScene.Child(targets, "t1").transform.position = new Vector3(0, 100, 0);
             var hamburger = Add<HamburgerButton>(h =>
             {
                 foreach (var (field, value) in new (string, object)[] { ("nestedObjectsParent", nested.transform), ("targetPositionsParent", targets.transform),
@@ -524,9 +516,9 @@ namespace Game.Tests
             Start();
             var helper = scene.Get<AnimHelper>();
             var parent = new GameObject("Parent");
-            var camera = Part("Camera", parent).AddComponent<Camera>();
+            var camera = GameScene.Child<Camera>(parent, "Camera");
             camera.transform.localPosition = new Vector3(100, 50, -10);
-            var box = Part("Box", parent).transform;
+            var box = GameScene.Child(parent, "Box").transform;
             box.localPosition = new Vector3(-100, 50, 0);
             helper.ShakeCamera(0, camera, 1f, 1f, 2f);
             helper.ShakeTransform(box, 1f, 1f, 2f);

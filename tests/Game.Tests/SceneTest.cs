@@ -84,11 +84,16 @@ namespace Game.Tests
 
         protected const string TaskParent = "PlayManager/playPanel/taskParent/";
 
+        /// <summary>The answer toggles shown on a task screen, in order.</summary>
+        protected static AnswerToggle[] Answers(string screen) => Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
+
+        /// <summary>A click on the answer toggle with this number (from 1) on a task screen.</summary>
+        protected static void ClickAnswer(string screen, int number) => Click(TaskParent + screen + "/answerParent/" + Answers(screen)[0].name + "#" + number);
+
         /// <summary>The answer with this text picked on a task screen, then continue, and the next question's delay.</summary>
         protected static void AnswerWith(string screen, string answerText)
         {
-            var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
-            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#" + (System.Array.FindIndex(toggles, t => t.buttonTxt.text == answerText) + 1));
+            ClickAnswer(screen, System.Array.FindIndex(Answers(screen), t => t.buttonTxt.text == answerText) + 1);
             Click(TaskParent + screen + "/continueButton");
             Wait(1f);
         }

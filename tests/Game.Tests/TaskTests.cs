@@ -15,10 +15,9 @@ namespace Game.Tests
         /// <summary>The first two answers of a screen clicked one after the other: only the second stays on.</summary>
         static void AssertOneAnswerOnAtATime(string screen)
         {
-            var toggles = Commands.Find(TaskParent + screen + "/answerParent").GetComponentsInChildren<AnswerToggle>();
-            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#1");
-            Click(TaskParent + screen + "/answerParent/" + toggles[0].name + "#2");
-            Assert.Equal(new[] { false, true }, toggles.Take(2).Select(t => t.toggle.isOn));
+            ClickAnswer(screen, 1);
+            ClickAnswer(screen, 2);
+            Assert.Equal(new[] { false, true }, Answers(screen).Take(2).Select(t => t.toggle.isOn));
         }
 
         void AssertCompleted(int earned, int total)
