@@ -30,7 +30,7 @@ public static class CharacterGenerator {
     public static List<CharacterPercentage> characterPercentageList;
     public static List<char> characterPool;
 
-    public static void InitPerecntages(bool debug) {
+    public static void InitPercentages(bool debug) {
         InitPercentages("Text/character_percentages", debug);
     }
 
@@ -46,10 +46,10 @@ public static class CharacterGenerator {
             }
             characterPercentageList = JsonConvert.DeserializeObject<List<CharacterPercentage>>(jsonText);
             if (characterPercentageList != null) {
-                float[] charaterPercentages = characterPercentageList.Select(p => p.percentage).ToArray();
+                float[] characterPercentages = characterPercentageList.Select(p => p.percentage).ToArray();
                 int[] totalCharacters = new int[characterPercentageList.Count];
                 for (int i = 0; i < characterPercentageList.Count; i++) {
-                    totalCharacters[i] = (int)Mathf.Round(charaterPercentages[i] * 10f);
+                    totalCharacters[i] = (int)Mathf.Round(characterPercentages[i] * 10f);
                 }
                 // The pool is rebuilt from scratch, so calling this again replaces any earlier
                 // letters rather than adding to them.
@@ -72,7 +72,7 @@ public static class CharacterGenerator {
     public static char RandomCharacter() {
         // The first call loads lazily from the default resource path.
         if (characterPercentageList == null || !characterPercentageList.Any()) {
-            InitPerecntages(false);
+            InitPercentages(false);
         }
         // A blank character signals that loading failed. If the pool is empty, Random.Range(0, 0)
         // returns 0 and the indexer throws.

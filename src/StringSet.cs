@@ -43,10 +43,9 @@ public class StringIntSets {
     public List<StringIntSet> sets = new List<StringIntSet>();
 
     /// <summary>
-    /// Despite the parameter name, this matches against the name field. It returns the first match
-    /// or null.
+    /// This matches against the name field. It returns the first match or null.
     /// </summary>
-    public StringIntSet ReturnStringSet(string description) {
-        return sets.FirstOrDefault(item => item.name == description);
+    public StringIntSet ReturnStringSet(string name) {
+        return sets.FirstOrDefault(item => item.name == name);
     }
 }
