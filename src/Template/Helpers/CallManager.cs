@@ -47,7 +47,7 @@ namespace Template.Helpers
 
         void SavePingResult(PingResult pingResult)
         {
-            PingResult = (PingResult)pingResult;
+            PingResult = pingResult;
         }
 
         //weCall actioncallback info
@@ -78,7 +78,7 @@ namespace Template.Helpers
 
         void SaveWebCallResult(WebCallResult webCallResult)
         {
-            WebCallResult = (WebCallResult)webCallResult;
+            WebCallResult = webCallResult;
         }
 
         /// <summary>

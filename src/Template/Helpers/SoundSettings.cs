@@ -69,7 +69,7 @@ namespace Template.Helpers
             {
                 return null;
             }
-            return (AudioClip)musicClips[index].clip;
+            return musicClips[index].clip;
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Template.Helpers
                 ClipSet clipSet = musicClips.FirstOrDefault(item => item.description == description);
                 if (clipSet != null)
                 {
-                    return (AudioClip)clipSet.clip;
+                    return clipSet.clip;
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace Template.Helpers
                 ClipSet clipSet = ambientClips.FirstOrDefault(item => item.description == description);
                 if (clipSet != null)
                 {
-                    return (AudioClip)clipSet.clip;
+                    return clipSet.clip;
                 }
                 else
                 {
