@@ -6,10 +6,7 @@ namespace Template.Helpers
     {
         public static void MatchOther(this RectTransform rt, RectTransform other)
         {
-            // piv is only a copy of rt's own pivot, so line 438 puts back rt's original pivot, not
-            // other's.
-            var piv = rt.pivot;
-            piv = other.pivot;
+            var piv = other.pivot;
             rt.position = other.position;
             rt.localScale = other.localScale;
             rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, other.rect.width);
