@@ -212,15 +212,15 @@ namespace Template.Helpers
         {
             // Each wait equals the running total, so the gaps grow. With step 0.1 and duration 0.5
             // the waits are 0.1, 0.2, 0.3, 0.4, 0.5 and 0.6, and the object ends active.
-            float flashDealy = 0f;
-            while (flashDealy < duration)
+            float flashDelay = 0f;
+            while (flashDelay < duration)
             {
                 go.SetActive(false);
-                flashDealy += step;
-                yield return new WaitForSeconds(flashDealy);
+                flashDelay += step;
+                yield return new WaitForSeconds(flashDelay);
                 go.SetActive(true);
-                flashDealy += step;
-                yield return new WaitForSeconds(flashDealy);
+                flashDelay += step;
+                yield return new WaitForSeconds(flashDelay);
             }
         }
 
@@ -579,12 +579,12 @@ namespace Template.Helpers
 
             // The list first scrolls down, then bounces between the thresholds 0.99 and 0.01,
             // moving by speed each frame.
-            bool goinUp = false;
+            bool goingUp = false;
             while (scrollRect != null)
             {
                 var value = 0f;
 
-                if (goinUp)
+                if (goingUp)
                 {
                     if (vertical)
                     {
@@ -593,7 +593,7 @@ namespace Template.Helpers
                         value = scrollRect.verticalNormalizedPosition += speed;
                         if (value >= 0.99f)
                         {
-                            goinUp = false;
+                            goingUp = false;
                             if (pause)
                                 yield return new WaitForSeconds(delay);
                         }
@@ -603,7 +603,7 @@ namespace Template.Helpers
                         value = scrollRect.horizontalNormalizedPosition += speed;
                         if (value >= 0.99f)
                         {
-                            goinUp = false;
+                            goingUp = false;
                             if (pause)
                                 yield return new WaitForSeconds(delay);
                         }
@@ -620,7 +620,7 @@ namespace Template.Helpers
                             // top it happens after.
                             if (pause)
                                 yield return new WaitForSeconds(delay);
-                            goinUp = true;
+                            goingUp = true;
                         }
                     }
                     else
@@ -630,7 +630,7 @@ namespace Template.Helpers
                         {
                             if (pause)
                                 yield return new WaitForSeconds(delay);
-                            goinUp = true;
+                            goingUp = true;
                         }
                     }
                 }
@@ -645,7 +645,7 @@ namespace Template.Helpers
         #endregion
         #region Glow
 
-        public void SpritePoingAlpha(float delay, SpriteRenderer sprRnd, float glowSpeed)
+        public void SpritePongAlpha(float delay, SpriteRenderer sprRnd, float glowSpeed)
         {
             StartCoroutine(SpritePongAlphaSeq(delay, sprRnd, glowSpeed));
         }

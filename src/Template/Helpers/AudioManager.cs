@@ -328,7 +328,7 @@ namespace Template.Helpers
             }
         }
 
-        public void PlayDefaulUIClick(float delay = 0, bool resetVolume = true)
+        public void PlayDefaultUIClick(float delay = 0, bool resetVolume = true)
         {
             PlayUIClip(delay, soundSettings.defaultClickSfx, resetVolume);
         }

@@ -89,11 +89,11 @@ namespace Template.Helpers
             }
         }
 
-        void EnableInteraction(bool isInteractible)
+        void EnableInteraction(bool isInteractable)
         {
             if (selectable)
             {
-                selectable.interactable = isInteractible;
+                selectable.interactable = isInteractable;
             }
         }
 

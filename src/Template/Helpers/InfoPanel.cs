@@ -18,7 +18,7 @@ namespace Template.Helpers
         public Button nextButton;
         public Transform itemParent;
 
-        int currenItemIndex;
+        int currentItemIndex;
         GameObject currentItem;
         Localization localization;
         AudioManager audioManager;
@@ -35,7 +35,7 @@ namespace Template.Helpers
             CheckButtons();
             HideAllItems();
             // The index is reset here, so each Init starts again at the first item.
-            ShowItem(currenItemIndex = 0);
+            ShowItem(currentItemIndex = 0);
         }
 
         void HideAllItems()
@@ -64,48 +64,48 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// The bounds check uses the field currenItemIndex; the itemIndex argument is not read.
+        /// The bounds check uses the field currentItemIndex; the itemIndex argument is not read.
         /// With an empty list every item stays hidden and the title is left unchanged.
         /// </summary>
         void ShowItem(int itemIndex)
         {
             HideAllItems();
 
-            if (currenItemIndex < 0 || currenItemIndex >= items.Count)
+            if (currentItemIndex < 0 || currentItemIndex >= items.Count)
             {
                 return;
             }
 
             // The localized format receives a 1-based page and the item count, for example
             // "{0}/{1}" with three items on index 1 gives "2/3".
-            UpdateTitleTxt(string.Format(localization.Txt(settings.titleLocaleKeyVar), currenItemIndex + 1, items.Count));
-            currentItem = items[currenItemIndex];
+            UpdateTitleTxt(string.Format(localization.Txt(settings.titleLocaleKeyVar), currentItemIndex + 1, items.Count));
+            currentItem = items[currentItemIndex];
             currentItem.SetActive(true);
         }
 
         public void PreviousButtonClicked()
         {
-            if (currenItemIndex >= 1)
+            if (currentItemIndex >= 1)
             {
-                audioManager.PlayDefaulUIClick();
-                currenItemIndex--;
-                ShowItem(currenItemIndex);
+                audioManager.PlayDefaultUIClick();
+                currentItemIndex--;
+                ShowItem(currentItemIndex);
             }
         }
 
         public void NextButtonClicked()
         {
-            if (currenItemIndex + 1 < items.Count)
+            if (currentItemIndex + 1 < items.Count)
             {
-                audioManager.PlayDefaulUIClick();
-                currenItemIndex++;
-                ShowItem(currenItemIndex);
+                audioManager.PlayDefaultUIClick();
+                currentItemIndex++;
+                ShowItem(currentItemIndex);
             }
         }
 
         public void CloseButtonClicked()
         {
-            audioManager.PlayDefaulUIClick();
+            audioManager.PlayDefaultUIClick();
             ShowPanel(false);
         }
 

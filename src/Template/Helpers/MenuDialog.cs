@@ -47,7 +47,7 @@ namespace Template.Helpers
         }
 
         [Inject]
-        public void Contruct(Localization localization)
+        public void Construct(Localization localization)
         {
             this.localization = localization;
         }

@@ -279,7 +279,7 @@ namespace Template.Helpers
         /// </summary>
         public void PlayDefaultUIButtonSound()
         {
-            audioManager.PlayDefaulUIClick();
+            audioManager.PlayDefaultUIClick();
         }
 
         public void PlaySound(AudioClip audioClip)

@@ -11,12 +11,12 @@ namespace Template.Helpers
     public class MoveAndDestroySelf : MonoBehaviour
     {
         float callActionDelay;
-        Action actionCallBeforDestroy;
+        Action actionCallBeforeDestroy;
 
         public void MoveTo(Vector3 targetPosition, Ease moveEase, float duration, Action actionBeforeDestroy, float callActionDelay)
         {
             // Callbacks accumulate; every MoveTo adds one, and all run once before destruction.
-            actionCallBeforDestroy += actionBeforeDestroy;
+            actionCallBeforeDestroy += actionBeforeDestroy;
             this.callActionDelay = callActionDelay;
 
             transform
@@ -32,8 +32,8 @@ namespace Template.Helpers
             // Waits callActionDelay seconds after the move ends, then calls back, then destroys.
             yield return new WaitForSeconds(callActionDelay);
 
-            if (actionCallBeforDestroy != null)
-                actionCallBeforDestroy();
+            if (actionCallBeforeDestroy != null)
+                actionCallBeforeDestroy();
 
             Destroy(gameObject);
         }

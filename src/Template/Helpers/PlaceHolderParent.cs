@@ -31,8 +31,8 @@ namespace Template.Helpers
         /// afterwards.
         /// </summary>
         public void InitChildren() {
-            var childs = Tools.ReturnChildListMonoBehaviour<PlaceHolderChild>(transform);
-            placeHolderChildren = childs ?? new List<PlaceHolderChild>();
+            var children = Tools.ReturnChildListMonoBehaviour<PlaceHolderChild>(transform);
+            placeHolderChildren = children ?? new List<PlaceHolderChild>();
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Template.Helpers
 			return 0;
 		}
 
-		public virtual void Debuger(int index, int listCount)
+		public virtual void Debugger(int index, int listCount)
 		{
 			Debug.LogWarning("Index " + index + " out of list range: " + listCount);
 		}

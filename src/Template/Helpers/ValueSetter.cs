@@ -7,7 +7,7 @@ using Zenject;
 namespace Template.Helpers
 {
     /// <summary>
-    /// Fixed integer list picked by index. An index at or past Count is logged through Debuger and
+    /// Fixed integer list picked by index. An index at or past Count is logged through Debugger and
     /// yields 0.
     /// </summary>
     [Serializable]
@@ -19,7 +19,7 @@ namespace Template.Helpers
             if (index < items.Count)
                 return items[index];
             else
-                Debuger(index, items.Count);
+                Debugger(index, items.Count);
             return 0;
         }
 
@@ -56,7 +56,7 @@ namespace Template.Helpers
             if (index < items.Count)
                 return UnityEngine.Random.Range(items[index].min, items[index].max);
             else
-                Debuger(index, items.Count);
+                Debugger(index, items.Count);
             return 0;
         }
 
@@ -85,7 +85,7 @@ namespace Template.Helpers
             if (index < items.Count)
                 return items[index];
             else
-                Debuger(index);
+                Debugger(index);
 
             return 0;
         }
@@ -100,7 +100,7 @@ namespace Template.Helpers
             return ReturnItem(UnityEngine.Random.Range(0, items.Count));
         }
 
-        public virtual void Debuger(int index)
+        public virtual void Debugger(int index)
         {
             UnityEngine.Debug.LogWarning("Index " + index + " out of list range: " + items.Count);
         }
@@ -123,7 +123,7 @@ namespace Template.Helpers
             if (index < items.Count)
                 return UnityEngine.Random.Range(items[index].min, items[index].max);
             else
-                Debuger(index, items.Count);
+                Debugger(index, items.Count);
             return 0;
         }
 
@@ -157,7 +157,7 @@ namespace Template.Helpers
             if (index < items.Count)
                 return items[index];
             else
-                Debuger(index, items.Count);
+                Debugger(index, items.Count);
             return false;
         }
 

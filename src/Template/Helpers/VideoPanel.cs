@@ -54,7 +54,7 @@ namespace Template.Helpers
         /// </summary>
         public void Init()
         {
-            CheckReferecnes();
+            CheckReferences();
             if (!videoPlayer)
                 Debug.LogWarning("VideoPlayer component missing");
             SetDefaultRectDimensions();
@@ -398,7 +398,7 @@ namespace Template.Helpers
             throw new ArgumentException("Invalid VideoSource type");
         }
 
-        private void CheckReferecnes()
+        private void CheckReferences()
         {
             if (!videoPlayer)
                 videoPlayer = GetComponent<VideoPlayer>();
