@@ -69,9 +69,9 @@ namespace Template.Helpers
         /// </summary>
         private void Update() {
             if (settings.updateDebug) {
-                float Fade = image.canvasRenderer.GetColor().a;
-                if (Fade > 0 && Fade < 1)
-                    Debug.Log(gameObject.name + " - a: " + Fade);
+                float alpha = image.canvasRenderer.GetColor().a;
+                if (alpha > 0 && alpha < 1)
+                    Debug.Log(gameObject.name + " - a: " + alpha);
             }
         }
 

@@ -168,11 +168,11 @@ namespace Template.Helpers
 
 			if (particleSet != null)
 			{
-				var destinyTransform = RewardSetToTransform(rewardType);
+				var destinationTransform = RewardSetToTransform(rewardType);
 
 				// With no score set for the type, the parent is null and the instance is created
 				// at the scene root.
-				var particleInstance = Instantiate(particleSet.particlePrefab, destinyTransform);
+				var particleInstance = Instantiate(particleSet.particlePrefab, destinationTransform);
 				// Forces unit local scale under the icon, whatever the prefab's own scale.
 				particleInstance.transform.localScale = Vector3.one;
 			}
@@ -182,9 +182,9 @@ namespace Template.Helpers
 		
 		public void SpawnParticleEffect(ScoreSet scoreSet, ParticleSet particleSet)
 		{
-			var destinyTransform = RewardSetToTransform(scoreSet.rewardType);
+			var destinationTransform = RewardSetToTransform(scoreSet.rewardType);
 
-			var particleInstance = Instantiate(particleSet.particlePrefab, destinyTransform);
+			var particleInstance = Instantiate(particleSet.particlePrefab, destinationTransform);
 			particleInstance.transform.localScale = Vector3.one;
 		}
 
@@ -194,9 +194,9 @@ namespace Template.Helpers
 
 			if (particleSet != null)
 			{
-				var destinyTransform = RewardSetToTransform(description);
+				var destinationTransform = RewardSetToTransform(description);
 
-				var particleInstance = Instantiate(particleSet.particlePrefab, destinyTransform);
+				var particleInstance = Instantiate(particleSet.particlePrefab, destinationTransform);
 				particleInstance.transform.localScale = Vector3.one;
 			}
 			else

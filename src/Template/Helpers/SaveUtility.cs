@@ -174,9 +174,9 @@ namespace Template.Helpers
         public bool UserFileExist(string fileName, string fileSubType = null, bool debugOn = false)
         {
             // Uses fileName directly, not the name from Settings.
-            string folder   = Application.persistentDataPath + folderSeparator + fileName + (!Tools.IsNullOrEmpty(fileSubType) ? fileSubType : "");
+            string path     = Application.persistentDataPath + folderSeparator + fileName + (!Tools.IsNullOrEmpty(fileSubType) ? fileSubType : "");
 
-            return File.Exists(folder);
+            return File.Exists(path);
         }
     }
 }

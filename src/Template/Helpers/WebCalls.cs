@@ -109,16 +109,16 @@ namespace Template.Helpers
 		/// <summary>
 		/// Same rules as UpdateHeader, applied to parameters.
 		/// </summary>
-		public bool UpdateParameter(string parameter, string value, bool replace)
+		public bool UpdateParameter(string key, string value, bool replace)
 		{
-			Parameter paramter = parameters.FirstOrDefault(p => p.description == parameter);
-			if (paramter != null)
+			Parameter parameter = parameters.FirstOrDefault(p => p.description == key);
+			if (parameter != null)
 			{
-                paramter.value = replace ? value : paramter.value + value;
+                parameter.value = replace ? value : parameter.value + value;
 				return true;
 			}
 			
-			Debug.LogWarning("Parameter: " + parameter + " not found");
+			Debug.LogWarning("Parameter: " + key + " not found");
 			return false;
 		}
 	}
