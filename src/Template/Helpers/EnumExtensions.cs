@@ -23,9 +23,9 @@ namespace Template.Helpers {
         /// This throws rather than returning false when txt is not a member name, because it parses
         /// before comparing; check with IsEnum first if the text may be arbitrary.
         /// </summary>
-        public static bool CheckEnum<Enum>(this string txt, params Enum[] values)
+        public static bool CheckEnum<T>(this string txt, params T[] values)
         {
-            return values.Contains(txt.ToEnum<Enum>());
+            return values.Contains(txt.ToEnum<T>());
         }
 
 

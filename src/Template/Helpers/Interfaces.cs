@@ -10,11 +10,10 @@ namespace Template.Helpers {
     }
 
     /// <summary>
-    /// The type parameter named IAction hides the IAction interface inside this declaration, so it
-    /// can be any type and is not constrained to IAction.
+    /// The type parameter can be any type and is not constrained to IAction.
     /// </summary>
-    public interface IModular<IAction> {
-        void TakeAction(Action<IAction> action);
+    public interface IModular<TAction> {
+        void TakeAction(Action<TAction> action);
     }
 
     public interface IReturnCommunication {

@@ -29,10 +29,10 @@ namespace Template.Helpers
             if (!ReferenceEquals(currentTxt, null))
                 Tools.UpdateText(currentTxt, current);
         }
-        public virtual void UpdateTotalValue(string current)
+        public virtual void UpdateTotalValue(string total)
         {
             if (!ReferenceEquals(totalTxt, null))
-                Tools.UpdateText(totalTxt, current);
+                Tools.UpdateText(totalTxt, total);
         }
 
         public virtual void ShowPanel(bool enable)
