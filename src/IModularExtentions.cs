@@ -5,17 +5,17 @@ using UnityEngine;
 
 public static class IModularExtentions {
 
-    public static void TakeAction<IModular, IAction>(this IModular modularClass, Action<IAction> action){
+    public static void TakeAction<TModular, TAction>(this TModular modularClass, Action<TAction> action){
         if (modularClass == null || action == null) {
             Debug.LogWarning("ModularCLass.TakeAction null parameter");
             return;
         }
         // The action runs on the modular class when it is of the action's type.
-        if (modularClass is IAction actionTarget)
+        if (modularClass is TAction actionTarget)
             action(actionTarget);
     }
 
-    public static void Iterate<IModular, TAction>(this IList<IModular> list, Func<bool> condition, Action<TAction> taction) {
+    public static void Iterate<TModular, TAction>(this IList<TModular> list, Func<bool> condition, Action<TAction> action) {
         // Locking on a null list throws before the null check below is reached.
         lock (list) {
             if (list == null) {
@@ -27,7 +27,7 @@ public static class IModularExtentions {
                     Debug.LogWarning("null item for list: " + list);
                 }
                 else if (condition()) {
-                    TakeAction(l, taction);
+                    TakeAction(l, action);
                 }
             }
         }
