@@ -58,8 +58,7 @@ namespace Template.PelroNor
                 return;
             }
 
-            NodeProgress selectedNode = new NodeProgress();
-            selectedNode = progressData.ReturnNodeById(selectedNodeId);
+            NodeProgress selectedNode = progressData.ReturnNodeById(selectedNodeId);
             if(selectedNode == null)
             {
                 Debug.LogWarning(selectedNodeId + " node not exists in progressData");
