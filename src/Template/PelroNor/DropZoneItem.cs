@@ -19,7 +19,7 @@ namespace Template.PelroNor
         public bool active = true;
 
         public DragItem childItem;
-        private Color dropPanelStaringColor;
+        private Color dropPanelStartingColor;
         private TaskDragUI taskDragUI;
 
         [Inject]
@@ -29,7 +29,7 @@ namespace Template.PelroNor
 
             // The colour is cached before any highlight so that SetHighlight(false) can restore
             // it.
-            dropPanelStaringColor = dropPanel.color;
+            dropPanelStartingColor = dropPanel.color;
         }
 
         public void Init(TaskDragUI taskDragUI)
@@ -106,7 +106,7 @@ namespace Template.PelroNor
         {
             if (dropPanel != null)
             {
-                dropPanel.color = enable ? taskDragUI.settings.dropHoverColor : dropPanelStaringColor;
+                dropPanel.color = enable ? taskDragUI.settings.dropHoverColor : dropPanelStartingColor;
             }
         }
 

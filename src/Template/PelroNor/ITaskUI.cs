@@ -9,8 +9,8 @@ namespace Template.PelroNor
         /// <summary>
         /// Receives its TaskManager and the Transform to build under.
         /// </summary>
-        void Init(TaskManager questionsManager, Transform parentTransform);
-        void InitData(TaskGenericType questionData, params object[] parameters);
+        void Init(TaskManager taskManager, Transform parentTransform);
+        void InitData(TaskGenericType taskDataSet, params object[] parameters);
         void CreateNextQuestion();
         void ShowPanel(bool enable);
         void AnswerClicked(params object[] parameters);

@@ -315,11 +315,11 @@ namespace Template.PelroNor
         /// </summary>
         public void GetDummyAccessToken(Identification identification, IReturnCommunication returnCommObj)
         {
-            bool isSucceded = settings.dummyUsername.Equals(identification.username) && settings.dummyPassword.Equals(identification.password);
+            bool isSucceeded = settings.dummyUsername.Equals(identification.username) && settings.dummyPassword.Equals(identification.password);
             returnCommObj.WebCallResult(
                 new WebCallResult(
-                    (isSucceded) ? UnityWebRequest.Result.Success : UnityWebRequest.Result.ProtocolError,
-                    (isSucceded) ? JsonConvert.SerializeObject(settings.dummyToken) : JsonConvert.SerializeObject(settings.dummyTokenError),
+                    (isSucceeded) ? UnityWebRequest.Result.Success : UnityWebRequest.Result.ProtocolError,
+                    (isSucceeded) ? JsonConvert.SerializeObject(settings.dummyToken) : JsonConvert.SerializeObject(settings.dummyTokenError),
                     null));
         }
 

@@ -470,13 +470,13 @@ namespace Template.PelroNor
         private void InitProgressDataOnline()
         {
             //New container
-            RootProgressData rootUser = new RootProgressData();
+            RootProgressData rootProgressData = new RootProgressData();
 
             //Init from dummy json, force reset - get UserData and ProgressData
-            rootUser = Tools.LoadDataModelFromJsonFile<RootProgressData>(rootUser, userDataManager.ReturnDummyJsonpath("progressData"), settings.debugOn, true);
+            rootProgressData = Tools.LoadDataModelFromJsonFile<RootProgressData>(rootProgressData, userDataManager.ReturnDummyJsonpath("progressData"), settings.debugOn, true);
 
             //Save data
-            userDataManager.playerData.SetProgressData(rootUser.progressData);
+            userDataManager.playerData.SetProgressData(rootProgressData.progressData);
 
             //Save user custom data to manager
             loginManager.activeUserData.progressData = userDataManager.playerData.GetProgressData();

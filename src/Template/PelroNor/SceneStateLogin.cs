@@ -319,7 +319,7 @@ namespace Template.PelroNor
 
                 // Offline mode leaves the dummy token unused and goes through the offline path.
                 if (commManager.settings.offlineMode)
-                    LoginOffile();
+                    LoginOffline();
                 else
                     LoginOnLine(tokenInfo.access_token);
             }
@@ -388,7 +388,7 @@ namespace Template.PelroNor
         }
         #endregion
         #region Offline User Login
-        private void LoginOffile()
+        private void LoginOffline()
         {
             // In offline mode the user is registered with -1 as the second argument.
             loginManager.SetActiveUser(identification.username, -1);

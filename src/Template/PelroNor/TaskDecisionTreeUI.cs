@@ -70,13 +70,13 @@ namespace Template.PelroNor
 
         public override void InitData(TaskGenericType taskDataSet, params object[] parameters)
         {
-            var desicionTreeSet = taskDataSet as DecisionTreeSet;
+            var decisionTreeSet = taskDataSet as DecisionTreeSet;
 
             // Works on a JSON clone so runtime changes to the set never touch the source data
             // passed in.
-            usedDataSet = Template.Helpers.Tools.CloneJson(desicionTreeSet);
+            usedDataSet = Tools.CloneJson(decisionTreeSet);
 
-            totalQuestions = desicionTreeSet.questions.Count;
+            totalQuestions = decisionTreeSet.questions.Count;
             // The maximum over all answers of all questions, not a sum: only the score of the
             // final chosen answer is awarded, so the best single outcome is the total. MaxBy
             // throws on a question with no answers.

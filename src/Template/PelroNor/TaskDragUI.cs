@@ -66,7 +66,7 @@ namespace Template.PelroNor
         {
             var dragSet = taskDataSet as DragSet;
 
-            usedDataSet = Template.Helpers.Tools.CloneJson(dragSet);
+            usedDataSet = Tools.CloneJson(dragSet);
 
             totalScore = 0;
 
@@ -215,9 +215,9 @@ namespace Template.PelroNor
 
         public void CheckRemainingMatches()
         {
-            var remaininItems = dragItems.Where(item => item.active).ToList();
+            var remainingItems = dragItems.Where(item => item.active).ToList();
 
-            if (remaininItems.Count() <= 0)
+            if (remainingItems.Count() <= 0)
             {
                 // Blocks input and marks the game as animating for the delay before the task ends.
                 SetBlocker(true);

@@ -25,9 +25,9 @@ namespace Template.PelroNor
 
         public virtual void CreateNextQuestion() { }
 
-        public virtual void Init(TaskManager questionsManager, Transform parentTransform) { }
+        public virtual void Init(TaskManager taskManager, Transform parentTransform) { }
 
-        public virtual void InitData(TaskGenericType questionData, params object[] parameters) { }
+        public virtual void InitData(TaskGenericType taskDataSet, params object[] parameters) { }
 
         public virtual void ShowPanel(bool enable) { }
 
