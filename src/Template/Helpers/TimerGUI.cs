@@ -12,7 +12,7 @@ namespace Template.Helpers
         public Color fullColor, emptyColor;
 
         float timerBarValue;
-        int totalMiliSecs;
+        int totalMilliSecs;
 
         Timer timer;
         StateManager stateManager;
@@ -28,7 +28,7 @@ namespace Template.Helpers
         public void Init(int totalSecs)
         {
             // Seconds become milliseconds: 30 gives 30000.
-            totalMiliSecs = totalSecs * 1000;
+            totalMilliSecs = totalSecs * 1000;
             timerBar.fillAmount = 1f;
             timerValue.gameObject.SetActive(showValueTxt);
         }
@@ -53,7 +53,7 @@ namespace Template.Helpers
         {
             // Fill is the remaining share: with 30000 total and 12000 passed it is 0.6. TimePassed
             // must be in milliseconds, and Init must run first so the total is not zero.
-            timerBarValue = ((float)totalMiliSecs - timer.TimePassed(false)) / totalMiliSecs;
+            timerBarValue = ((float)totalMilliSecs - timer.TimePassed(false)) / totalMilliSecs;
             timerBar.fillAmount = timerBarValue;
         }
 
