@@ -478,7 +478,7 @@ namespace Template.PelroNor
             //Save data
             userDataManager.playerData.SetProgressData(rootProgressData.progressData);
 
-            //Save user custom data to manager
+            //Save progress data to manager
             loginManager.activeUserData.progressData = userDataManager.playerData.GetProgressData();
 
             //Post complete progress data
@@ -489,13 +489,13 @@ namespace Template.PelroNor
         private void PostProgressDataAttempt()
         {
             //New container
-            RootProgressData userData = new RootProgressData(loginManager.activeUserData.progressData);
+            RootProgressData rootProgressData = new RootProgressData(loginManager.activeUserData.progressData);
 
             //Set callback description
             currentCallDescription = "POST_ProgressData";
 
-            //Post user custom data to server
-            commManager.PostCall<RootProgressData>(currentCallDescription, userData, this, userDataManager.ReturnAccessToken());
+            //Post progress data to server
+            commManager.PostCall<RootProgressData>(currentCallDescription, rootProgressData, this, userDataManager.ReturnAccessToken());
         }
 
         //Ready to Show Home UI

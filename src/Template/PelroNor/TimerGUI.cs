@@ -12,7 +12,7 @@ namespace Template.PelroNor
         public bool showValueTxt;
 
         private float remainingTime;
-        private int totalMiliSecs;
+        private int totalMilliSecs;
 
         private Timer timer;
         private StateManager stateManager;
@@ -28,7 +28,7 @@ namespace Template.PelroNor
         {
             // Converts seconds to milliseconds, e.g. 90 gives 90000; inputs above 2147483 overflow
             // int.
-            totalMiliSecs = totalSecs * 1000;
+            totalMilliSecs = totalSecs * 1000;
             // Value text visibility is applied only here, so later showValueTxt changes need
             // another Init.
             timerValue.gameObject.SetActive(showValueTxt);
